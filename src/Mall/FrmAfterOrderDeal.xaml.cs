@@ -1,0 +1,176 @@
+using Newtonsoft.Json;
+using RalbeDex._0.Dal;
+using RalbeDex._0.Model;
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace RalbeDex._0.Mall
+{
+    /// <summary>
+    /// FrmAfterOrderDeal.xaml 的交互逻辑
+    /// </summary>
+    public partial class FrmAfterOrderDeal : Window
+    {
+        private string afterOrderID;
+        private string morderid;
+        private Dal.M_AterOrder dal = new Dal.M_AterOrder();
+
+        /// <summary>
+        /// afterOrderid identifies the after-sales case. orderid is the mall order whose lines and
+        /// images are shown.
+        /// </summary>
+        public FrmAfterOrderDeal(string afterOrderid, string orderid)
+        {
+            InitializeComponent();
+            afterOrderID = afterOrderid;
+            morderid = orderid;
+            this.Loaded += FrmAfterOrderDeal_Loaded;
+        }
+
+        private void FrmAfterOrderDeal_Loaded(object sender, RoutedEventArgs e)
+        {
+            // The result is not used. LoadAfterDetail runs the same query again.
+            DataTable dt = dal.GetAfterOrlderById(afterOrderID);
+            LoadOrderDetail();
+            LoadAfterDetail();
+            // Also fills the result options, so it must run before the selected state is applied
+            // on a reload.
+            LoadImages();
+
+        }
+
+        private void LoadImages()
+        {
+            List<M_AfterOrderImages> images = dal.GetAfterOrderImage(morderid);
+            lbImages.ItemsSource = images;
+            // Offers every after-sales state except the one with Fid 1.
+            cbxResult.ItemsSource = from r in Dal.S_dictionary.GetType("OrderAfterSaleState") where r.Fid != 1 select r; ;
+        }
+
+        private void LoadAfterDetail()
+        {
+            DataTable dt = dal.GetAfterOrlderById(afterOrderID);
+            if (dt != null && dt.Rows.Count > 0)
+            {
+                tbkTitle.Text = dt.Rows[0]["Client_SName"].ToString() + "  售后";
+                tbkClientName.Text = dt.Rows[0]["ClientName"].ToString();
+                tbkIssueNote.Text = dt.Rows[0]["IssueNote"].ToString();
+                tbkReportDate.Text = dt.Rows[0]["ReportDate"].ToString();
+                tbxResolutionNote.Text = dt.Rows[0]["ResolutionNote"].ToString();
+                tbkResoluDate.Text = dt.Rows[0]["ResolutionDate"].ToString();
+                // Sets the selection by value. This only picks an item if the combo's
+                // SelectedValuePath is set to a member whose string form matches the stored state.
+                cbxResult.SelectedValue = dt.Rows[0]["OrderAfterSaleState"].ToString();
+            }
+        }
+
+        private void LoadOrderDetail()
+        {
+            Dal.M_Order morderDal = new Dal.M_Order();
+
+            DataTable dtdetail = morderDal.GetOrderDetail(morderid);
+            foreach (DataRow item in dtdetail.Rows)
+            {
+                ListBoxItem newlbitem = new ListBoxItem();
+                newlbitem.Content = string.Format("{0}  {1}{2}  {3}{4} ", item["productionName"], item["spec"], item["unit"], item["count"], item["sizetype"]);
+                lbMOrderDetail.Items.Add(newlbitem);
+            }
+        }
+
+        private void btnSave_clicked(object sender, RoutedEventArgs e)
+        {
+            if (cbxResult.SelectedItem == null)
+            {
+                MessageBox.Show("请选择处理意见");
+                return;
+            }
+            string resnote = tbxResolutionNote.Text;
+            // Falls back to an empty string when the chosen item has no selected value.
+            string resresult = cbxResult.SelectedValue?.ToString() ?? "";
+            if (dal.SetAfterOrderState(afterOrderID, resnote, resresult))
+            {
+                MessageBox.Show("保存成功");
+            }
+            else
+                MessageBox.Show("保存失败");
+        }
+
+        private void btn_DownPis(object sender, RoutedEventArgs e)
+        {
+            string filepath = "";
+            System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog();
+            dialog.Description = "选择文件所在文件夹目录";
+            if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            {
+                filepath = dialog.SelectedPath;
+            }
+            else
+            {
+                return;
+            }
+
+            // Downloads every listed image, not just the selected ones. Each gets a new GUID file
+            // name, so repeated downloads never overwrite earlier files.
+            foreach (var lbItem in lbImages.Items)
+            {
+                downloadImage((lbItem as M_AfterOrderImages).ImagePath, filepath);
+            }
+            // Shown even when some downloads failed, because downloadImage catches and only logs
+            // its own errors.
+            MessageBox.Show("下载成功");
+        }
+
+        /// <summary>
+        /// Fetches one image through the WebApiUrl app setting and saves it as a .jpg in filePath.
+        /// Imgurl is appended to the query string as it stands, without URL encoding.
+        /// </summary>
+        public static void downloadImage(string Imgurl, string filePath)
+        {
+            try
+            {
+
+                // Sets the process-wide TLS choice for later requests too, enabling 1.0 to 1.2 so
+                // the HTTPS service can negotiate.
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+
+                string url = ConfigurationManager.AppSettings["WebApiUrl"] + "/Images/Get?id=" + Imgurl;
+                WebRequest wReq = WebRequest.Create(url);
+                WebResponse wResp = wReq.GetResponse();
+                Stream stream = wResp.GetResponseStream();
+                if (!Directory.Exists(filePath))
+                {
+                    Directory.CreateDirectory(filePath);
+                }
+                // The file is always given a .jpg extension, whatever type the server returns.
+                FileStream open_write = new FileStream(Path.Combine(filePath, Guid.NewGuid().ToString() + ".jpg"), FileMode.OpenOrCreate, FileAccess.Write);
+                byte[] bt = new byte[512];
+                int size = 0;
+                // Copies in 512-byte chunks until Read returns 0 at the end of the stream.
+                while ((size = stream.Read(bt, 0, bt.Length)) > 0)
+                {
+                    // 写入到本地文件的字节流中;   
+                    open_write.Write(bt, 0, size);
+                }
+                open_write.Close();
+                open_write.Dispose();
+                stream.Close();
+                stream.Dispose();
+                wResp.Close();
+            }
+            catch (Exception error)
+            {
+                // Errors go only to the console, which a WPF app does not show. A failed image is
+                // skipped silently.
+                Console.WriteLine("***************保存图片报错了,错误{0}****************", error.Message);
+            }
+        }
+
+    }
+}
