@@ -21,7 +21,7 @@ namespace RalbeDex._0
             // Stored as raw text; callers must parse the label count themselves.
             LableNum = tbxLableNum.Text;
             // Matches the displayed item text exactly; any other text, including the third item,
-            // maps to Other.
+            // maps to all (every type).
             if (cbxType.Text == "羊血")
             {
                 productionType = CommonLib.ProductionType.SheepBlood;
@@ -32,7 +32,7 @@ namespace RalbeDex._0
             }
             else
             {
-                productionType = CommonLib.ProductionType.Other;
+                productionType = CommonLib.ProductionType.all;
             }
             DialogResult = true;
         }

@@ -56,8 +56,8 @@ namespace RalbeDex._0.Pages
                 viewmodel.ClientAddr = s_ClientCompany.Client_Addr;
                 viewmodel.Remark = s_ClientCompany.Remark;
                 Dal.S_COAConfig s_COAConfig = new Dal.S_COAConfig();
-                viewmodel.NowHorseCOANO = s_COAConfig.GetCOANO(s_ClientCompany.ID, CommonLib.ProductionType.Horse);
-                viewmodel.NowSheepCOANO = s_COAConfig.GetCOANO(s_ClientCompany.ID, CommonLib.ProductionType.Sheep);
+                viewmodel.NowHorseCOANO = s_COAConfig.GetCOANO(s_ClientCompany.ID, CommonLib.ProductionType.HorseBlood);
+                viewmodel.NowSheepCOANO = s_COAConfig.GetCOANO(s_ClientCompany.ID, CommonLib.ProductionType.SheepBlood);
                 DataContext = viewmodel;
                 SetCoa();
             }
@@ -68,8 +68,8 @@ namespace RalbeDex._0.Pages
         /// </summary>
         void SetCoa()
         {
-            tbxNowSheepCOA.Text = new Dal.S_COAConfig().GetCOANO(S_ClientCompany.ID, CommonLib.ProductionType.Sheep);
-            tbxNowHorseCOA.Text = new Dal.S_COAConfig().GetCOANO(S_ClientCompany.ID, CommonLib.ProductionType.Horse);
+            tbxNowSheepCOA.Text = new Dal.S_COAConfig().GetCOANO(S_ClientCompany.ID, CommonLib.ProductionType.SheepBlood);
+            tbxNowHorseCOA.Text = new Dal.S_COAConfig().GetCOANO(S_ClientCompany.ID, CommonLib.ProductionType.HorseBlood);
         }
 
         /// <summary>

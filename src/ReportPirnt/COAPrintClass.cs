@@ -103,7 +103,7 @@ namespace RalbeDex._0.ReportPirnt
 
             var _type = (ProductionType)Enum.ToObject(typeof(ProductionType), item["production_type"]);
             // The 剩余 type gets no certificate, and no COA number is requested for it.
-            if (_type != ProductionType.剩余)
+            if (_type != ProductionType.ProductinType_III)
             {
                 Model.S_COAConfig coaClass = new Model.S_COAConfig();
                 coaClass.Amount = Convert.ToInt32(item["SIze"]).ToString() + item["Unit"].ToString();
@@ -140,7 +140,7 @@ namespace RalbeDex._0.ReportPirnt
             coaClass.SIze = "";
             int count = 0;
             List<string> contains = new List<string>();
-            if (_type != ProductionType.剩余)
+            if (_type != ProductionType.ProductinType_III)
             {
                 foreach (DataRow item in drs)
                 {

@@ -56,11 +56,11 @@ namespace RalbeDex._0.ReportPirnt
             count = 1;
             rpt = new FastReportHelpLib();
             // 打印新的
-            PrintNewLable(lableNum, ProductionType.horse);
+            PrintNewLable(lableNum, ProductionType.HorseBlood);
 
             count = 1;
             rpt = new FastReportHelpLib();
-            PrintNewLable(lableNum, ProductionType.sheep);
+            PrintNewLable(lableNum, ProductionType.SheepBlood);
 
             MessageBox.Show("打印成功！");
             return true;
@@ -142,7 +142,7 @@ namespace RalbeDex._0.ReportPirnt
                 }
             }
             // Flushes whatever LablePrint has not already sent after its last multiple of 50.
-            if (productionType == ProductionType.horse)
+            if (productionType == ProductionType.HorseBlood)
             {
                 rpt.PrintPrepare(printerNameHorse);
             }
