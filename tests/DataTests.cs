@@ -123,6 +123,8 @@ namespace RalbeDex.Tests
             Assert.Equal("YX0100", dal.GetCOANO(client.ID, ProductionType.SheepBlood));
             Assert.Equal("MX8", dal.GetCOANO(client.ID, ProductionType.HorseBlood));
             Assert.Equal("1", dal.GetCOANO(other.ID, ProductionType.SheepBlood));
+            dal.InserCOA(new Model.S_COAConfig { ClientID = other.ID, COANO = "COA-X", ProductionType = 0 });
+            Assert.Equal("COA-X1", dal.GetCOANO(other.ID, ProductionType.SheepBlood));
 
             // 打印时每张证书取号后保存；重印按订单取回
             string orderId = TestData.Unique("O");
