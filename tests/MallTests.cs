@@ -15,14 +15,14 @@ namespace RalbeDex.Tests
         static string NewShopCustomer()
         {
             string opid = TestData.Unique("op");
-            Dal.SqlHelper.ExecuteNonQuery("INSERT INTO C_ClientInfo (OPID, ClientName, Phone) VALUES (@p0, '张三', '138')", opid);
+            Dal.SqlHelper.ExecuteNonQuery("INSERT INTO C_ClientInfo (OPID, ClientName) VALUES (@p0, '张三')", opid);
             return opid;
         }
 
         static int NewShopOrder(string opid, DateTime date, int state)
         {
             int id = Dal.SqlHelper.Insert("INSERT INTO M_Order (OPID, OrderDate, OrderState, Addr, TotalMoney) VALUES (@p0, @p1, @p2, '北京路1号', 10)", opid, date, state);
-            Dal.SqlHelper.ExecuteNonQuery("INSERT INTO M_OrderDetail (OrderID, ProductionID, ProductionName, Spec, Unit, Count, SizeType) VALUES (@p0, 1, '羊血', '100', 'ml', 2, '瓶')", id);
+            Dal.SqlHelper.ExecuteNonQuery("INSERT INTO M_OrderDetail (OrderID, ProductionName, Spec, Unit, Count, SizeType) VALUES (@p0, '羊血', '100', 'ml', 2, '瓶')", id);
             return id;
         }
 

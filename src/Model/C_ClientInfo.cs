@@ -9,7 +9,6 @@ namespace RalbeDex._0.Model
     {
         public string OPID { get; set; }
         public string ClientName { get; set; }
-        public string Phone { get; set; }
         /// <summary>
         /// 关联的客户公司ID，未关联时为空
         /// </summary>
