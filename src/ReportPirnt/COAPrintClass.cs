@@ -102,7 +102,7 @@ namespace RalbeDex._0.ReportPirnt
         {
 
             var _type = (ProductionType)Enum.ToObject(typeof(ProductionType), item["production_type"]);
-            // The 剩余 type gets no certificate, and no COA number is requested for it.
+            // The other-goods type (ProductinType_III, 2) gets no certificate, and no COA number is requested for it.
             if (_type != ProductionType.ProductinType_III)
             {
                 Model.S_COAConfig coaClass = new Model.S_COAConfig();
