@@ -27,6 +27,8 @@ namespace RalbeDex.Tests
             var user = Dal.S_User.Query(new Model.S_User { User_Account = account, User_pwd = "old" });
             Assert.Equal(2, user.User_RoleID);
             Assert.Null(Dal.S_User.Query(new Model.S_User { User_Account = account, User_pwd = "wrong" }));
+            Assert.Null(Dal.S_User.Query(new Model.S_User { User_Account = account, User_pwd = "OLD" }));
+            Assert.Null(Dal.S_User.Query(new Model.S_User { User_Account = account, User_pwd = "old " }));
 
             user.User_pwd = "new";
             Assert.True(Dal.S_User.ModifyPwd(user));
