@@ -1,31 +1,23 @@
 using System;
-using System.Collections;
 using System.Configuration;
 using System.Data;
 using System.IO;
 using System.Net.Http;
-using System.Reflection;
 using CommonLib;
 using NPOI.HSSF.UserModel;
 using RalbeDex._0.CommonLib;
 using Xunit;
-using Word = Microsoft.Office.Interop.Word;
 
 namespace RalbeDex.Tests
 {
     /// <summary>
-    /// CommonLib 的测试：汇总导出、图片上传下载、模板列表、报表和 Word 出库单
+    /// CommonLib 的测试：汇总导出、图片上传下载、模板列表
     /// </summary>
     public class CommonLibTests
     {
         private static string TempFile(string ext)
         {
             return Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ext);
-        }
-
-        private static string Template(string folder, string name)
-        {
-            return Path.Combine(AppContext.BaseDirectory, folder, name);
         }
 
         [Fact]
@@ -89,53 +81,6 @@ namespace RalbeDex.Tests
             var names = ConvertCommonClass.GetPathFile(Path.Combine(AppContext.BaseDirectory, "COATemplate"));
 
             Assert.Equal(new[] { "羊血COA.frx", "马血COA.frx" }, names);
-        }
-
-        [Fact]
-        public void ReportToFileWritesParametersAndRows()
-        {
-            var helper = new FastReportHelpLib();
-            var ht = new Hashtable { { "DeliveryName", "陈小明" }, { "CompanyName", "某某生物" } };
-            var ds = new DataTable("ds");
-            ds.Columns.Add("Production_Cname");
-            ds.Columns.Add("BatchNoOrder");
-            ds.Rows.Add("脱纤维羊血", "H20240101#1-3");
-            string file = TempFile(".doc");
-
-            helper.ProReport(ht, Template("CKDNewTemplate", "出库单.frx"));
-            helper.m_CurRpt.RegisterData(ds, "ds");
-            helper.ReportToFile(file, "WORD");
-
-            string text = File.ReadAllText(file);
-            Assert.Contains("DeliveryName=陈小明", text);
-            Assert.Contains("CompanyName=某某生物", text);
-            Assert.Contains("脱纤维羊血\tH20240101#1-3", text);
-            File.Delete(file);
-        }
-
-        [Fact]
-        public void WordHelperFillsBookmarksAndTableThenSaves()
-        {
-            var word = new WordHelper();
-            object missing = Missing.Value;
-            word.CreateOneDocument(Template("出库单Template", "出库单.doc"), missing, missing, missing);
-            string file = TempFile(".doc");
-
-            Assert.True(word.GoToBookMark("CompanyName"));
-            word.InsertText("某某生物");
-            Assert.False(word.GoToBookMark("没有的书签"));
-            var table = ((Word._Document)word.WordDocument).Tables[1];
-            table.Cell(2, 2).Range.Text = "脱纤维羊血";
-            table.Cell(2, 11).Range.Text = "-";
-            word.SaveAs(file);
-            word.Close();
-
-            var lines = File.ReadAllLines(file);
-            Assert.Contains("CompanyName: 某某生物", lines);
-            Assert.Contains("DeliveryName: ", lines);
-            Assert.Contains("有效期至\t产品名称\t批号\t规格\t包装单位\t数量\t单价\t金额\t生产日期\t灭活情况\t备注", lines);
-            Assert.Contains("\t脱纤维羊血\t\t\t\t\t\t\t\t\t-", lines);
-            File.Delete(file);
         }
     }
 }

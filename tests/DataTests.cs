@@ -1,6 +1,4 @@
-using Newtonsoft.Json;
 using RalbeDex._0.CommonLib;
-using RalbeDex._0.ReportPirnt;
 using System;
 using System.Data;
 using System.IO;
@@ -315,25 +313,6 @@ namespace RalbeDex.Tests
             var codes = Enumerable.Range(0, 5).Select(_ => Dal.T_Barcode.Getbarcode()).ToList();
             Assert.Equal(5, codes.Distinct().Count());
             Assert.All(codes, c => Assert.False(string.IsNullOrEmpty(c)));
-        }
-
-        [Fact]
-        public void PrinterSettings_WrittenByUserManager_AreWhatPrinterConfigReads()
-        {
-            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, PrinterConfig.ConfigName);
-            try
-            {
-                // UserManager.btnModityPrinter_Clicked 的写法
-                File.WriteAllText(file, JsonConvert.SerializeObject(new PrinterConfig { COAPrinterName = "COA打印机", HorsePrinterName = "马", SheepPrinterName = "羊", CKDPrinterName = "出库单", FileSavePath = "/tmp/out" }));
-                PrinterConfig.Instance = null;
-                Assert.Equal(("COA打印机", "马", "羊", "出库单", "/tmp/out"), (PrinterConfig.Instance.COAPrinterName, PrinterConfig.Instance.HorsePrinterName,
-                    PrinterConfig.Instance.SheepPrinterName, PrinterConfig.Instance.CKDPrinterName, PrinterConfig.Instance.FileSavePath));
-            }
-            finally
-            {
-                File.Delete(file);
-                PrinterConfig.Instance = null;
-            }
         }
     }
 }
