@@ -61,7 +61,7 @@ namespace RalbeDex.Tests
 
         private string SavedFile()
         {
-            string file = Path.Combine(saveDir, "出库单", client.Client_CName, "2026-03", client.Client_CName + "2026-03-02.doc");
+            string file = Path.Combine(saveDir, "出库单", client.Client_CName, "2026-03", client.Client_CName + "2026-03-02_" + order.OrderID + ".doc");
             Assert.Equal(new[] { "保存成功,文件名：" + file }, MessageBox.Shown);
             return file;
         }
@@ -73,7 +73,8 @@ namespace RalbeDex.Tests
 
             new CKDPrintLib(order.OrderID, client.ID).PrintCKD();
 
-            var lines = File.ReadAllLines(SavedFile());
+            string file = SavedFile();
+            var lines = File.ReadAllLines(file);
             var rows = lines.SkipWhile(l => !l.StartsWith("有效期至")).Skip(1).Select(l => string.Join("\t", l.Split('\t').Skip(1)));
             string b = "A20260302";
             Assert.Equal(new[]
@@ -86,6 +87,26 @@ namespace RalbeDex.Tests
                 $"{other.Production_CName}\t{b}\t1\t瓶\t4\t12.5\t50\t\t-\t-",
             }, rows);
             Assert.Contains("AmountAllMoney: 440", lines);
+
+            // 保存目录建不成（保存路径是个文件）：只报错，不报保存成功
+            MessageBox.Shown.Clear();
+            PrinterConfig.Instance.FileSavePath = file;
+            new CKDPrintLib(order.OrderID, client.ID).PrintCKD();
+            Assert.DoesNotContain("保存成功", Assert.Single(MessageBox.Shown));
+        }
+
+        /// <summary>
+        /// FastReport 出库单的数据行（品名、打印批号、单价、金额）和总金额
+        /// </summary>
+        private (IEnumerable<(string, string, decimal, decimal)> rows, decimal total) FastReportCKD()
+        {
+            new CKDFastReportLib(order.OrderID, client.ID).PrintCKD();
+            var lines = File.ReadAllLines(SavedFile());
+            int at = Array.IndexOf(lines, "数据: ds");
+            var head = lines[at + 1].Split('\t').ToList();
+            var rows = lines.Skip(at + 2).Select(l => l.Split('\t'))
+                .Select(c => (c[head.IndexOf("Production_Cname")], c[head.IndexOf("BatchNoOrder")], decimal.Parse(c[head.IndexOf("UnitPrice")]), decimal.Parse(c[head.IndexOf("AllMoney")])));
+            return (rows.ToList(), decimal.Parse(lines.Single(l => l.StartsWith("AmountAllMoney=")).Split('=')[1]));
         }
 
         [Fact]
@@ -93,41 +114,71 @@ namespace RalbeDex.Tests
         {
             NewOrder();
 
-            new CKDFastReportLib(order.OrderID, client.ID).PrintCKD();
+            var (rows, total) = FastReportCKD();
 
-            var lines = File.ReadAllLines(SavedFile());
-            int at = Array.IndexOf(lines, "数据: ds");
-            var head = lines[at + 1].Split('\t').ToList();
-            var rows = lines.Skip(at + 2).Select(l => l.Split('\t'))
-                .Select(c => (c[head.IndexOf("Production_Cname")], c[head.IndexOf("BatchNoOrder")], decimal.Parse(c[head.IndexOf("UnitPrice")]), decimal.Parse(c[head.IndexOf("AllMoney")])));
             Assert.Equal(new[]
             {
                 (sheep.Production_CName, "A20260302-1-3", 50m, 150m),
                 (horse.Production_CName, "A20260302-1-4", 60m, 240m),
                 (other.Production_CName, "A20260302", 12.5m, 50m),
             }, rows);
-            Assert.Equal(440m, decimal.Parse(lines.Single(l => l.StartsWith("AmountAllMoney=")).Split('=')[1]));
+            Assert.Equal(440m, total);
         }
 
         [Fact]
-        public void Certificates_TakeNextNumbersAndAreStored_ReprintAddsNone()
+        public void DeliveryNoteFastReport_NotMerged_OneLinePerUnit_UnpricedProductCountsNothing()
+        {
+            NewOrder();
+            var configDal = new Dal.S_ClientCompanyConfig();
+            var config = configDal.GetClientConfig(client.ID);
+            config.MergeTypes = 2;
+            configDal.UpdateClientConfig(config);
+            // 客户没配置的产品没有单价
+            var unpriced = TestData.NewProduct(0);
+            order = TestData.NewOrder(client, new DateTime(2026, 3, 2), (horse.ID, "200", 2), (unpriced.ID, "100", 1));
+
+            var (rows, total) = FastReportCKD();
+
+            Assert.Equal(new[]
+            {
+                (horse.Production_CName, "A20260302-1", 60m, 60m),
+                (horse.Production_CName, "A20260302-2", 60m, 60m),
+                (unpriced.Production_CName, "A20260302-1", 0m, 0m),
+            }, rows);
+            Assert.Equal(120m, total);
+        }
+
+        [Fact]
+        public void Certificates_TakeNextNumbersAndAreStored_FailedRunStoresNone_ReprintAddsNone()
         {
             NewOrder();
             // ClientCompanyManager 保存手输的编号
             var dal = new Dal.S_COAConfig();
             dal.InserCOA(new Model.S_COAConfig { ClientID = client.ID, COANO = "YX0099", ProductionType = 0, ReportDate = DateTime.Now });
             dal.InserCOA(new Model.S_COAConfig { ClientID = client.ID, COANO = "MX7", ProductionType = 1, ReportDate = DateTime.Now });
+            // 马血模板缺失：羊血证书打出后失败，不留记录
+            var configDal = new Dal.S_ClientCompanyConfig();
+            var config = configDal.GetClientConfig(client.ID);
+            string horseTemplate = config.COAHorseTemp;
+            config.COAHorseTemp = "缺少.frx";
+            configDal.UpdateClientConfig(config);
+            Assert.ThrowsAny<Exception>(() => new COAPrintClass(order.OrderID, client.ID).PrintCOA());
+            Assert.Empty(dal.GetCOAByOrderID(order.OrderID));
+            config.COAHorseTemp = horseTemplate;
+            configDal.UpdateClientConfig(config);
 
             new COAPrintClass(order.OrderID, client.ID).PrintCOA();
 
             var stored = dal.GetCOAByOrderID(order.OrderID);
             Assert.Equal(new[] { ("YX0100", sheep.Production_CName, "300ml"), ("MX8", horse.Production_CName, "800ml") }, stored.Select(c => (c.COANO, c.ProductionNanme, c.Amount)));
             Assert.Equal("YX0101", dal.GetCOANO(client.ID, ProductionType.SheepBlood));
+            // 每张证书一个文件
+            Assert.Equal(2, Directory.GetFiles(Path.Combine(saveDir, "COA"), "*.doc", SearchOption.AllDirectories).Length);
 
             new COAPrintClass(order.OrderID, client.ID).PrintCOA();
 
             Assert.Equal(stored.Select(c => c.COANO), dal.GetCOAByOrderID(order.OrderID).Select(c => c.COANO));
-            Assert.Equal(Enumerable.Repeat("打印 1 页到 COA打印机", 4), printed.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
+            Assert.Equal(Enumerable.Repeat("打印 1 页到 COA打印机", 5), printed.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
         }
 
         [Fact]

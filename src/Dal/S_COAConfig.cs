@@ -39,5 +39,13 @@ VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13
         {
             return SqlHelper.GetList<Model.S_COAConfig>("SELECT * FROM S_COAConfig WHERE OrderID=@p0 ORDER BY ID", orderId);
         }
+
+        /// <summary>
+        /// 删除该订单的证书记录（COAPrintClass 打印中途失败时）
+        /// </summary>
+        public bool DeleteCOAByOrderID(string orderId)
+        {
+            return SqlHelper.ExecuteNonQuery("DELETE FROM S_COAConfig WHERE OrderID=@p0", orderId) > 0;
+        }
     }
 }

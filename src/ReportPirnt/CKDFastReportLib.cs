@@ -115,8 +115,8 @@ namespace RalbeDex._0.ReportPirnt
                 // gives.
                 fastReport.m_CurRpt.RegisterData(ListToDataTable(listCKD), "ds");
                 // File name is the client name followed directly by the plan date as yyyy-MM-dd,
-                // plus ".doc".
-                fileName = System.IO.Path.Combine(aaa, _S_Client.Client_CName + this._TOrder.DeliverPlanDate.Value.ToString("yyyy-MM-dd") + ".doc");
+                // then "_" and the order ID, plus ".doc".
+                fileName = System.IO.Path.Combine(aaa, _S_Client.Client_CName + this._TOrder.DeliverPlanDate.Value.ToString("yyyy-MM-dd") + "_" + this._TOrder.OrderID + ".doc");
 
                 fastReport.ReportToFile(fileName, "WORD");
                 // The Word file is always written. Printing to the configured printer happens only
@@ -128,13 +128,15 @@ namespace RalbeDex._0.ReportPirnt
             }
             catch (Exception ex)
             {
+                // 出错时不算保存，不再报保存成功
+                fileName = "";
                 System.Windows.MessageBox.Show(ex.ToString());
             }
             finally
             {
                 try
                 {
-                    System.Windows.MessageBox.Show("保存成功,文件名：" + fileName);
+                    if (fileName != "") System.Windows.MessageBox.Show("保存成功,文件名：" + fileName);
                 }
                 catch (Exception ex1)
                 {
@@ -220,7 +222,8 @@ namespace RalbeDex._0.ReportPirnt
                 cKDModelTmp.PackUnit = dr["PackUnit"].ToString();
                 cKDModelTmp.Count = 1;
 
-                if (dr["UnitPrice"] != null)
+                // 客户没有该产品的单价时取到的是 DBNull，这一行不计单价和金额
+                if (!string.IsNullOrEmpty(dr["UnitPrice"].ToString()))
                 {
                     if (dr["Production_Type"].ToString() == ((int)ProductionType.ProductinType_III).ToString())//医血器械
                     {

@@ -69,8 +69,10 @@ namespace RalbeDex._0.ReportPirnt
                         wdHelp.InsertText(S_ClientCompanyConfig.CKDSubTitle);
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
+                    // 表头填写出错就不再往下做，由外层报错，不保存缺表头的出库单
+                    throw;
                 }
                 #endregion
                 ((Word._Document)(wdHelp.WordDocument)).Tables[1].Rows.Add(ref missing);
@@ -263,23 +265,23 @@ namespace RalbeDex._0.ReportPirnt
                 {
                     Directory.CreateDirectory(path);
                 }
-                // The file name depends only on client and delivery date, so a second delivery
-                // note for the same client and day replaces the first.
-                path = Path.Combine(path, _S_Client.Client_CName + this._TOrder.DeliverPlanDate.Value.ToString("yyyy-MM-dd") + ".doc");
+                // The file name is client, delivery date and order ID, so each order of the same
+                // client and day keeps its own delivery note.
+                path = Path.Combine(path, _S_Client.Client_CName + this._TOrder.DeliverPlanDate.Value.ToString("yyyy-MM-dd") + "_" + this._TOrder.OrderID + ".doc");
                 wdHelp.SaveAs(path);
             }
             catch (Exception ex)
             {
+                // 出错时没有保存，不再报保存成功
+                path = "";
                 MessageBox.Show(ex.ToString());
             }
             finally
             {
-                // The success message is shown even after an exception, and path stays empty if
-                // saving was never reached.
                 try
                 {
                     wdHelp.Close();
-                    MessageBox.Show("保存成功,文件名：" + path);
+                    if (path != "") MessageBox.Show("保存成功,文件名：" + path);
                 }
                 catch (Exception ex)
                 {

@@ -42,7 +42,16 @@ namespace RalbeDex._0.ReportPirnt
             }
             else
             {
-                PirntNew();
+                try
+                {
+                    PirntNew();
+                }
+                catch
+                {
+                    // 中途打印失败时删掉本次已存的证书，重打时整单重新出证，编号也重新取
+                    new Dal.S_COAConfig().DeleteCOAByOrderID(_TOrder.OrderID);
+                    throw;
+                }
             }
 
         }
@@ -169,8 +178,8 @@ namespace RalbeDex._0.ReportPirnt
                 GetCOAStanderValue(coaClass, _type);
                 PrintModel(coaClass);
                 Dal.S_COAConfig s_COA = new Dal.S_COAConfig();
-                // The record is stored only after printing, so a print failure leaves no stored
-                // COA and a rerun prints this one again.
+                // The record is stored only after printing. A print failure removes the records
+                // stored for the order, so a rerun prints every certificate again.
                 s_COA.InserCOA(coaClass);
             }
         }
@@ -278,9 +287,9 @@ namespace RalbeDex._0.ReportPirnt
             fastReportHelpLib.ProReport(map, strTempldatePath);
             string savePath = System.IO.Path.Combine(PrinterConfig.Instance.FileSavePath, "COA", _S_Client.Client_SName, DateTime.Now.ToString("yyyyMM"));
             if (!Directory.Exists(savePath)) Directory.CreateDirectory(savePath);
-            // The file is named by today's date only, so several certificates produced on the same
-            // day share one path.
-            fastReportHelpLib.ReportToFile(Path.Combine(savePath, DateTime.Now.ToString("yyyyMMdd") + ".doc"), "WORD");
+            // The file is named by today's date and the COA number, so each certificate keeps its
+            // own file.
+            fastReportHelpLib.ReportToFile(Path.Combine(savePath, DateTime.Now.ToString("yyyyMMdd") + "_" + s_COAConfig.COANO + ".doc"), "WORD");
 
             //直接打印
             fastReportHelpLib.PreviewOrPrint(true,printName);
