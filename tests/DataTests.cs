@@ -19,7 +19,7 @@ namespace RalbeDex.Tests
         public void Login_MatchesAccountAndPassword_AndModifyPwdChangesIt()
         {
             string account = TestData.Unique("u");
-            Dal.SqlHelper.Insert("INSERT INTO S_User (User_Name, User_Account, User_pwd, User_RoleID) VALUES (@p0, @p0, 'old', 2)", account);
+            Dal.SqlHelper.Insert("INSERT INTO S_User (User_Name, User_Account, User_pwd, User_RoleID) VALUES (@p0, @p0, @p1, 2)", account, Dal.S_User.HashPwd("old"));
             Assert.Contains(Dal.S_User.GetAllUser(), u => u.User_Account == account);
 
             var user = Dal.S_User.Query(new Model.S_User { User_Account = account, User_pwd = "old" });
@@ -28,8 +28,11 @@ namespace RalbeDex.Tests
             Assert.Null(Dal.S_User.Query(new Model.S_User { User_Account = account, User_pwd = "OLD" }));
             Assert.Null(Dal.S_User.Query(new Model.S_User { User_Account = account, User_pwd = "old " }));
 
-            user.User_pwd = "new";
+            // UserManager 的改密码：验旧密码，存新密码的散列，库里没有明文
+            Assert.True(Dal.S_User.CheckPwd("old", user.User_pwd));
+            user.User_pwd = Dal.S_User.HashPwd("new");
             Assert.True(Dal.S_User.ModifyPwd(user));
+            Assert.NotEqual("new", Dal.S_User.GetAllUser().Single(u => u.User_Account == account).User_pwd);
             Assert.NotNull(Dal.S_User.Query(new Model.S_User { User_Account = account, User_pwd = "new" }));
             Assert.Null(Dal.S_User.Query(new Model.S_User { User_Account = account, User_pwd = "old" }));
         }
@@ -45,6 +48,7 @@ namespace RalbeDex.Tests
             {
                 var user = Dal.S_User.Query(new Model.S_User { User_Account = account, User_pwd = pwd });
                 Assert.Equal(role, user.User_RoleID);
+                Assert.NotEqual(pwd, user.User_pwd);
                 var tabs = Dal.S_RolePermission.Query(role);
                 Assert.NotEmpty(tabs);
                 Assert.All(tabs, t => Assert.Contains(t.FunctonUrl, classes));

@@ -228,9 +228,10 @@ CREATE TABLE M_ProductionImages (
 
 -- 初始数据
 -- 角色 1 管理员：所有页面；角色 2 发货确认：订单和打印发货（登录后轮询已发货未确认的订单）
+-- 密码存 Dal.S_User.HashPwd 的散列：admin 的密码是 admin123，deliver 的是 deliver123
 INSERT INTO S_User (User_Name, User_Account, User_pwd, User_RoleID) VALUES
-  ('管理员', 'admin', 'admin123', 1),
-  ('发货员', 'deliver', 'deliver123', 2);
+  ('管理员', 'admin', '3JnwAgGCXlvdLc+OyD/m/w==:yTzK1TP7uF0tEOdYHXaJjzwJbV+bQm/b17fLZAwamuI=', 1),
+  ('发货员', 'deliver', 'AsBsoqA1uz+5fWKTDnIJ2Q==:g0JxUYhJcBd9ncnvJ93+vOQEBN8oE/9QBI7Ly7Kw/RM=', 2);
 
 INSERT INTO S_RolePermission (RoleID, FunctionName, FunctonUrl, SortNo) VALUES
   (1, '订单管理', 'Pages.OrderManager', 1),

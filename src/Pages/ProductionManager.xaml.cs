@@ -87,9 +87,10 @@ namespace RalbeDex._0.Pages
             // An empty or non-numeric entry leaves days at 0, so the expiry is saved as 0 days.
             int.TryParse(tbxProductionVaildDays.Text, out days);
             newmodel.Expiry_Days = days;
-            // This entry is not checked like the expiry days; Convert.ToInt32 throws on text that
-            // is not a whole number.
-            newmodel.Batch_EarlyDays = Convert.ToInt32(tbxProductBatchNoDays.Text);
+            // The batch days are read the same way, so an empty or non-numeric entry saves 0.
+            int earlyDays = 0;
+            int.TryParse(tbxProductBatchNoDays.Text, out earlyDays);
+            newmodel.Batch_EarlyDays = earlyDays;
 
             return newmodel;
         }
@@ -100,7 +101,7 @@ namespace RalbeDex._0.Pages
             bool r = Dal.S_Production.InsertProductions(model);
             if (r)
             {
-                lbProductions.ItemsSource = Dal.S_Production.GetAllProductions();
+                lbProductions.ItemsSource = list = Dal.S_Production.GetAllProductions();
                 MessageBox.Show("添加成功");
             }
         }
@@ -113,7 +114,7 @@ namespace RalbeDex._0.Pages
             bool r = Dal.S_Production.UpdateProduction(model);
             if (r)
             {
-                lbProductions.ItemsSource = Dal.S_Production.GetAllProductions();
+                lbProductions.ItemsSource = list = Dal.S_Production.GetAllProductions();
                 MessageBox.Show("修改成功");
             }
         }
@@ -126,7 +127,7 @@ namespace RalbeDex._0.Pages
             bool r = Dal.S_Production.DeleteProduction(model);
             if (r)
             {
-                lbProductions.ItemsSource = Dal.S_Production.GetAllProductions();
+                lbProductions.ItemsSource = list = Dal.S_Production.GetAllProductions();
                 MessageBox.Show("修改成功");
             }
         }
@@ -138,8 +139,7 @@ namespace RalbeDex._0.Pages
         private void tbxSearchChanged(object sender, TextChangedEventArgs e)
         {
 
-            // Searches against the cached list, so products saved since the page loaded are not
-            // matched until it loads again.
+            // Searches against the cached list, which each add, modify and delete reloads.
             lbProductions.ItemsSource = list;
             // The match is case-sensitive and on the short name only. An empty search box matches
             // every product.

@@ -74,12 +74,13 @@ namespace RalbeDex._0.Pages
         }
 
         /// <summary>
-        /// Compares the plain stored password and updates the in-memory user before saving. If the
-        /// two new entries differ, nothing happens and no message is shown.
+        /// Checks the old password against the stored hash and saves the hash of the new one. The
+        /// in-memory user keeps its old hash when saving fails. If the two new entries differ,
+        /// nothing happens and no message is shown.
         /// </summary>
         private void btnModity_Clicked(object sender, RoutedEventArgs e)
         {
-            if (tbxold.Password == App.CurrentUser.User_pwd)
+            if (Dal.S_User.CheckPwd(tbxold.Password, App.CurrentUser.User_pwd))
             {
                 if (string.IsNullOrEmpty(tbxnew1.Password))
                 {
@@ -88,13 +89,15 @@ namespace RalbeDex._0.Pages
                 }
                 if (tbxnew1.Password == tbxnew2.Password)
                 {
-                    App.CurrentUser.User_pwd = tbxnew1.Password;
+                    string oldPwd = App.CurrentUser.User_pwd;
+                    App.CurrentUser.User_pwd = Dal.S_User.HashPwd(tbxnew1.Password);
                     if(Dal.S_User.ModifyPwd(App.CurrentUser))
                     {
                         MessageBox.Show("修改成功");
                     }
                     else
                     {
+                        App.CurrentUser.User_pwd = oldPwd;
                         MessageBox.Show("修改失败");
                     }
                 }
