@@ -86,8 +86,8 @@ namespace RalbeDex._0
         {
             // Type 0 is summed as the first total (labelled sheep) and type 1 as the second
             // (labelled horse). Other types are left out, e.g. Size 100 x Count 3 of type 0 gives
-            // 300ml.
-            int xmall = 0, ymall = 0;
+            // 300ml. Size may be a decimal, as the add check allows.
+            decimal xmall = 0, ymall = 0;
             // No order loaded yet, so the tip text stays blank.
             if (dgOrderDetail.ItemsSource == null) return;
             foreach (DataRowView drv in dgOrderDetail.ItemsSource)
@@ -95,11 +95,11 @@ namespace RalbeDex._0
                 DataRow dr = drv.Row;
                 if (Convert.ToInt32(dr["Production_Type"]) == 0)
                 {
-                    xmall += Convert.ToInt32(dr["Size"]) * Convert.ToInt32(dr["Count"]);
+                    xmall += Convert.ToDecimal(dr["Size"]) * Convert.ToInt32(dr["Count"]);
                 }
                 else if (Convert.ToInt32(dr["Production_Type"]) == 1)
                 {
-                    ymall += Convert.ToInt32(dr["Size"]) * Convert.ToInt32(dr["Count"]);
+                    ymall += Convert.ToDecimal(dr["Size"]) * Convert.ToInt32(dr["Count"]);
                 }
             }
             tbkAllAmountTip.Text = string.Format("羊血{0}ml,马血{1}ml", xmall, ymall);
@@ -168,9 +168,8 @@ namespace RalbeDex._0
                     TOrderID = DateTime.Now.ToString("yyyMMddHHmmssff");
                 }
                 int size = 0;
-                // SelectedValue throws if the client has no products, because ToString is called
-                // on null.
-                if (!string.IsNullOrEmpty(cbxProduction.SelectedValue.ToString()) && !string.IsNullOrEmpty(cbxUnit.Text) && !string.IsNullOrEmpty(tbxAmount.Text))
+                // A client with no products has no SelectedValue, which counts as missing details.
+                if (!string.IsNullOrEmpty(cbxProduction.SelectedValue?.ToString()) && !string.IsNullOrEmpty(cbxUnit.Text) && !string.IsNullOrEmpty(tbxAmount.Text))
                 {
                     try
                     {
@@ -321,7 +320,8 @@ namespace RalbeDex._0
         /// <param name="e"></param>
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
-            DataRow drModify = null;
+            // Clears the pending double-click edit, so Modify cannot target a deleted row.
+            drModify = null;
             if (MessageBox.Show("确认删除?", "警告", MessageBoxButton.OKCancel, MessageBoxImage.Warning) == MessageBoxResult.OK)
             {
                 // The delete confirmation is shown even when no row is selected.

@@ -31,11 +31,12 @@ namespace RalbeDex._0
         public MainWindow()
         {
             // The login dialog runs before the window is built. If it is cancelled or fails, the
-            // application is asked to shut down.
+            // application is asked to shut down and the window is left unbuilt.
             LogInWindow logInWindow = new LogInWindow();
             if (!logInWindow.ShowDialog().GetValueOrDefault())
             {
                 App.Current.Shutdown();
+                return;
             }
 
             InitializeComponent();
@@ -66,8 +67,9 @@ namespace RalbeDex._0
         }
 
         /// <summary>
-        /// Each tick queries unconfirmed orders again. If any exist, the shared confirm window gets
-        /// the latest table and is shown. A null or empty result leaves it untouched.
+        /// Each tick queries unconfirmed orders again. If any exist, the shared confirm window is
+        /// shown, getting the latest table only while it is not already open, so it confirms the
+        /// orders it lists. A null or empty result leaves it untouched.
         /// </summary>
         private void Timer_Tick(object sender, EventArgs e)
         {
@@ -75,7 +77,8 @@ namespace RalbeDex._0
             var dt = dsal.GetNotConfirmOrder();
             if (dt!=null&&dt.Rows.Count>0)
             {
-                DeliverConfirmWindows._DeliverConfirmWindows.dtOrder = dt;
+                if (!DeliverConfirmWindows._DeliverConfirmWindows.IsVisible)
+                    DeliverConfirmWindows._DeliverConfirmWindows.dtOrder = dt;
                 DeliverConfirmWindows._DeliverConfirmWindows.Show();
             }
 

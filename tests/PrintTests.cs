@@ -182,6 +182,18 @@ namespace RalbeDex.Tests
         }
 
         [Fact]
+        public void Certificates_DecimalSpecsSortedAndSummed()
+        {
+            NewOrder();
+            // AddOrderFrm 接受小数规格
+            order = TestData.NewOrder(client, new DateTime(2026, 3, 2), (sheep.ID, "1", 1), (sheep.ID, "0.5", 3));
+
+            new COAPrintClass(order.OrderID, client.ID).PrintCOA();
+
+            Assert.Equal(new[] { ("0.5ml/1ml", "2.5ml") }, new Dal.S_COAConfig().GetCOAByOrderID(order.OrderID).Select(c => (c.SIze, c.Amount)));
+        }
+
+        [Fact]
         public void Labels_OnlyTheChosenHorseUnits()
         {
             NewOrder();

@@ -68,9 +68,9 @@ namespace RalbeDex._0.ReportPirnt
             {
                 DataTable _ClientDT = _OrderDetails.DefaultView.ToTable(true, new string[] { "production_CNAME" });//每客户打印所有产品   
                 int i = 1;
-                // The expression column converts Size to int so that sorting is numeric; string
-                // sorting would put "100" before "20".
-                _OrderDetails.Columns.Add("SizeLength", typeof(int), "Size");
+                // The expression column converts Size to a number so that sorting is numeric; string
+                // sorting would put "100" before "20". Size may be a decimal such as "0.5".
+                _OrderDetails.Columns.Add("SizeLength", typeof(decimal), "Size");
                 foreach (DataRow item in _ClientDT.Rows)
                 {
                     _OrderDetails.DefaultView.Sort = "SizeLength ASC";
@@ -115,7 +115,7 @@ namespace RalbeDex._0.ReportPirnt
             if (_type != ProductionType.ProductinType_III)
             {
                 Model.S_COAConfig coaClass = new Model.S_COAConfig();
-                coaClass.Amount = Convert.ToInt32(item["SIze"]).ToString() + item["Unit"].ToString();
+                coaClass.Amount = Convert.ToDecimal(item["SIze"]).ToString() + item["Unit"].ToString();
                 coaClass.ClientName = this._S_Client.Client_CName;
                 coaClass.BatchNO = item["BatchNO"].ToString() + "/" + num.ToString();
                 // A new COA number is requested for each unit, before the record is printed and
@@ -147,7 +147,7 @@ namespace RalbeDex._0.ReportPirnt
             var _type = (ProductionType)Enum.ToObject(typeof(ProductionType), drs[0]["production_type"]);
             Model.S_COAConfig coaClass = new Model.S_COAConfig();
             coaClass.SIze = "";
-            int count = 0;
+            decimal count = 0;
             List<string> contains = new List<string>();
             if (_type != ProductionType.ProductinType_III)
             {
@@ -160,7 +160,7 @@ namespace RalbeDex._0.ReportPirnt
                         coaClass.SIze = coaClass.SIze + item["Size"]?.ToString() + item["Unit"].ToString() + "/";
                     }
                     contains.Add(item["Size"]?.ToString() + item["Unit"].ToString());
-                    count = count + Convert.ToInt32(item["Count"]) * Convert.ToInt32(item["SIze"]);
+                    count = count + Convert.ToInt32(item["Count"]) * Convert.ToDecimal(item["SIze"]);
                 }
                 coaClass.SIze = coaClass.SIze.TrimEnd('/');
                 coaClass.Amount = count.ToString() + drs[0]["Unit"].ToString();
