@@ -39,10 +39,10 @@ namespace RalbeDex._0.Mall
             // The result is not used. LoadAfterDetail runs the same query again.
             DataTable dt = dal.GetAfterOrlderById(afterOrderID);
             LoadOrderDetail();
-            LoadAfterDetail();
-            // Also fills the result options, so it must run before the selected state is applied
-            // on a reload.
+            // Also fills the result options, so it runs before LoadAfterDetail selects the stored
+            // state.
             LoadImages();
+            LoadAfterDetail();
 
         }
 
@@ -118,20 +118,21 @@ namespace RalbeDex._0.Mall
 
             // Downloads every listed image, not just the selected ones. Each gets a new GUID file
             // name, so repeated downloads never overwrite earlier files.
+            bool allDown = true;
             foreach (var lbItem in lbImages.Items)
             {
-                downloadImage((lbItem as M_AfterOrderImages).ImagePath, filepath);
+                allDown = downloadImage((lbItem as M_AfterOrderImages).ImagePath, filepath) && allDown;
             }
-            // Shown even when some downloads failed, because downloadImage catches and only logs
-            // its own errors.
-            MessageBox.Show("下载成功");
+            // Success is shown only when every image was saved.
+            MessageBox.Show(allDown ? "下载成功" : "部分图片下载失败");
         }
 
         /// <summary>
         /// Fetches one image through the WebApiUrl app setting and saves it as a .jpg in filePath.
-        /// Imgurl is appended to the query string as it stands, without URL encoding.
+        /// Imgurl is appended to the query string as it stands, without URL encoding. Returns
+        /// false when the image could not be saved.
         /// </summary>
-        public static void downloadImage(string Imgurl, string filePath)
+        public static bool downloadImage(string Imgurl, string filePath)
         {
             try
             {
@@ -142,14 +143,14 @@ namespace RalbeDex._0.Mall
 
                 string url = ConfigurationManager.AppSettings["WebApiUrl"] + "/Images/Get?id=" + Imgurl;
                 WebRequest wReq = WebRequest.Create(url);
-                WebResponse wResp = wReq.GetResponse();
-                Stream stream = wResp.GetResponseStream();
+                using WebResponse wResp = wReq.GetResponse();
+                using Stream stream = wResp.GetResponseStream();
                 if (!Directory.Exists(filePath))
                 {
                     Directory.CreateDirectory(filePath);
                 }
                 // The file is always given a .jpg extension, whatever type the server returns.
-                FileStream open_write = new FileStream(Path.Combine(filePath, Guid.NewGuid().ToString() + ".jpg"), FileMode.OpenOrCreate, FileAccess.Write);
+                using FileStream open_write = new FileStream(Path.Combine(filePath, Guid.NewGuid().ToString() + ".jpg"), FileMode.OpenOrCreate, FileAccess.Write);
                 byte[] bt = new byte[512];
                 int size = 0;
                 // Copies in 512-byte chunks until Read returns 0 at the end of the stream.
@@ -163,12 +164,13 @@ namespace RalbeDex._0.Mall
                 stream.Close();
                 stream.Dispose();
                 wResp.Close();
+                return true;
             }
             catch (Exception error)
             {
-                // Errors go only to the console, which a WPF app does not show. A failed image is
-                // skipped silently.
+                // The error goes to the console; the caller reports the failed download.
                 Console.WriteLine("***************保存图片报错了,错误{0}****************", error.Message);
+                return false;
             }
         }
 

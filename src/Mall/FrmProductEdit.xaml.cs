@@ -96,11 +96,16 @@ namespace RalbeDex._0.Mall
             };
             if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                // The preview shows the local file at once, before the upload finishes.
-                imgBanner.Source = new BitmapImage(new Uri(openFileDialog.FileName));
-
                 string url = System.Configuration.ConfigurationManager.AppSettings["WebApiUrl"] + "/Images/UploadProductionPics";
                 string postUrl = CommonLib.WebApiHelper.UploadFilesToRemoteUrl(url, openFileDialog.FileName, null);
+                // An empty result is a failed upload: the banner and its preview stay as they were.
+                if (string.IsNullOrEmpty(postUrl))
+                {
+                    MessageBox.Show("上传失败");
+                    return;
+                }
+                // The preview shows the local file once the upload has succeeded.
+                imgBanner.Source = new BitmapImage(new Uri(openFileDialog.FileName));
                 // Banner is only set on the model here; it is not stored until Save is clicked.
                 model.Production.Banner = postUrl;
             }

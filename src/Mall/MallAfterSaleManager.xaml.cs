@@ -53,8 +53,10 @@ namespace RalbeDex._0.Mall
             }
             FrmAfterOrderDeal aftOrderDealfrm = new FrmAfterOrderDeal(drv["ID"].ToString(),drv["OrderID"].ToString());
             aftOrderDealfrm.ShowDialog();
-            // The list is reloaded after the dialog closes so changes made there appear.
+            // The list is reloaded after the dialog closes so changes made there appear, and the
+            // chosen state filter is applied again to the new view.
             LoadData();
+            cbxAfterState_SelectionChanged(null, null);
         }
 
         private void btnSearchOrder_Click(object sender, RoutedEventArgs e)

@@ -61,9 +61,11 @@ namespace RalbeDex._0.Mall
             }
            
            Dal.C_ClientInfo dal = new Dal.C_ClientInfo();
-            // After linking, the whole list is reloaded so the customer's new company ID shows.
+            // After linking, the whole list is reloaded so the customer's new company ID shows, and
+            // the unlinked-only filter is applied again.
             dal.SetClientCompany((dgClient.SelectedItem as C_ClientInfo).OPID, _sClient.ID.ToString());
             LoadData();
+            cbxCheckChanged(cbxUnlinked, null);
         }
 
         private void cbxCheckChanged(object sender, RoutedEventArgs e)

@@ -76,8 +76,6 @@ namespace RalbeDex._0.Mall
             {
                 if (MessageBox.Show("是否不在商店展示此商品", "警告", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
-                    // The grid is not reloaded here, so the row keeps its old state until the next
-                    // load.
                     dal.SetProductState(model.ID, "0");
                 }
             }
@@ -88,6 +86,8 @@ namespace RalbeDex._0.Mall
                     dal.SetProductState(model.ID, "1");
                 }
             }
+            // Reloads so the row shows its new state and the next click offers the other action.
+            LoadData();
         }
     }
 }

@@ -82,9 +82,9 @@ namespace RalbeDex._0.Mall
             }
             if (MessageBox.Show("是否修改","警告",MessageBoxButton.OKCancel)==MessageBoxResult.OK)
             {
-                    // IsValid is forced to "1" here, so saving an edit also re-enables a category
-                    // that was disabled.
-                    M_ProductType product = new M_ProductType() { IsValid = "1", DisplayOrder = Convert.ToInt32(tbxOrder.Text), TypeName = tbxType.Text };
+                    // IsValid is kept from the selected row, so an edit leaves a disabled category
+                    // disabled.
+                    M_ProductType product = new M_ProductType() { IsValid = (lvTypes.SelectedItem as M_ProductType).IsValid, DisplayOrder = Convert.ToInt32(tbxOrder.Text), TypeName = tbxType.Text };
                 // The ID is taken from the selected row; every other field comes from the text
                 // boxes, so edits typed without a selection cannot reach the database.
                 product.ID=(lvTypes.SelectedItem as M_ProductType).ID;
