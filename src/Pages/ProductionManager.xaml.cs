@@ -82,7 +82,7 @@ namespace RalbeDex._0.Pages
             newmodel.ProductinCode = tbxProductionPartNo.Text;
             newmodel.Production_SName = tbxProductionSName.Text;
             newmodel.IsDelete = "0";
-            newmodel.Production_Type = Convert.ToInt32(cbxProductionType.SelectedIndex.ToString());
+            newmodel.Production_Type = cbxProductionType.SelectedIndex;
             int days = 0;
             // An empty or non-numeric entry leaves days at 0, so the expiry is saved as 0 days.
             int.TryParse(tbxProductionVaildDays.Text, out days);

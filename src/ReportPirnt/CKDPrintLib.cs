@@ -6,7 +6,6 @@ using System.Data;
 using System.IO;
 using System.Reflection;
 using System.Windows;
-using Word = Microsoft.Office.Interop.Word;
 namespace RalbeDex._0.ReportPirnt
 {
     public class CKDPrintLib
@@ -75,11 +74,11 @@ namespace RalbeDex._0.ReportPirnt
                     throw;
                 }
                 #endregion
-                ((Word._Document)(wdHelp.WordDocument)).Tables[1].Rows.Add(ref missing);
+                wdHelp.WordDocument.Tables[1].Rows.Add(ref missing);
                 // The template's first data row sits just above the blank row added here; cRow
                 // starts on it, and every filled row appends one more blank row so the table
                 // always ends with spare rows.
-                int cRow = ((Word._Document)wdHelp.WordDocument).Tables[1].Rows.Count - 1;
+                int cRow = wdHelp.WordDocument.Tables[1].Rows.Count - 1;
                 //开始写入datatable
                 DataTable dt = _OrderDetails.DefaultView.ToTable(true, new string[] { "prodcuitonID", "BatchNo" });
                 for (int j = 0; j < dt.Rows.Count; j++)
@@ -110,27 +109,27 @@ namespace RalbeDex._0.ReportPirnt
                                 {
                                     if (item.Table.Columns.Contains(columns[i]))
                                     {
-                                        ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, i + 1).Range.Text = item[columns[i]].ToString();
+                                        wdHelp.WordDocument.Tables[1].Cell(cRow, i + 1).Range.Text = item[columns[i]].ToString();
                                     }
                                     if (columns[i].ToLower() == "batchno")
                                     {
                                         if (_S_Client.Client_CName.Contains("蓝海")) 
                                         {
-                                            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, i + 1).Range.Text = item[columns[i]].ToString();
+                                            wdHelp.WordDocument.Tables[1].Cell(cRow, i + 1).Range.Text = item[columns[i]].ToString();
                                         }
                                         else if (Count == 1)
                                         {
-                                            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, i + 1).Range.Text = item[columns[i]].ToString() + "/" + CurrentCount.ToString();
+                                            wdHelp.WordDocument.Tables[1].Cell(cRow, i + 1).Range.Text = item[columns[i]].ToString() + "/" + CurrentCount.ToString();
                                         }
                                         else
                                         {
-                                            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, i + 1).Range.Text = item[columns[i]].ToString() + "/" + CurrentCount.ToString() + "-" + (CurrentCount + Count - 1);
+                                            wdHelp.WordDocument.Tables[1].Cell(cRow, i + 1).Range.Text = item[columns[i]].ToString() + "/" + CurrentCount.ToString() + "-" + (CurrentCount + Count - 1);
 
                                         }
                                     }
                                     else if (columns[i].ToLower() == "productiondatestr")
                                     {
-                                        ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, i + 1).Range.Text = item["batchno"].ToString().Split('/')[0];
+                                        wdHelp.WordDocument.Tables[1].Cell(cRow, i + 1).Range.Text = item["batchno"].ToString().Split('/')[0];
                                     }
 
                                     // Price, amount, placeholder, production number and date
@@ -141,7 +140,7 @@ namespace RalbeDex._0.ReportPirnt
 
                                     if (columns[i].ToLower() == "count")
                                     {
-                                        ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, i + 1).Range.Text = $"{Count}";
+                                        wdHelp.WordDocument.Tables[1].Cell(cRow, i + 1).Range.Text = $"{Count}";
                                     }
                                 }
 
@@ -151,7 +150,7 @@ namespace RalbeDex._0.ReportPirnt
                                 // batch, so unit numbers continue and do not restart for each
                                 // detail row.
                                 CurrentCount = CurrentCount + Convert.ToInt32(item["Count"].ToString());
-                                ((Word._Document)wdHelp.WordDocument).Tables[1].Rows.Add(ref missing);
+                                wdHelp.WordDocument.Tables[1].Rows.Add(ref missing);
                             }
                         }
                         else if (item["production_type"].ToString() != "2" && !(Convert.ToInt32(item["sizeNum"]) < 110))
@@ -172,13 +171,13 @@ namespace RalbeDex._0.ReportPirnt
                                     {
                                         if (item.Table.Columns.Contains(columns[k]))
                                         {
-                                            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, k + 1).Range.Text = item[columns[k]].ToString();
+                                            wdHelp.WordDocument.Tables[1].Cell(cRow, k + 1).Range.Text = item[columns[k]].ToString();
                                         }
                                         if (_S_Client.Client_CName.Contains("康达"))
                                         {
                                             if (columns[k].ToLower() == "size")
                                             {
-                                                ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, k + 1).Range.Text = item[columns[k]].ToString() + "/袋";
+                                                wdHelp.WordDocument.Tables[1].Cell(cRow, k + 1).Range.Text = item[columns[k]].ToString() + "/袋";
                                             }
                                         }
                                         if (columns[k].ToLower() == "batchno")
@@ -187,28 +186,28 @@ namespace RalbeDex._0.ReportPirnt
                                             {
                                                 if (item["Production_CNAME"].ToString() == "血D")
                                                 {
-                                                    ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, k + 1).Range.Text = item[columns[k]].ToString() + "-" + CurrentCount.ToString();
+                                                    wdHelp.WordDocument.Tables[1].Cell(cRow, k + 1).Range.Text = item[columns[k]].ToString() + "-" + CurrentCount.ToString();
                                                 }
                                                 else
                                                 {
-                                                    ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, k + 1).Range.Text = item[columns[k]].ToString() + "-" + CurrentCount.ToString();
+                                                    wdHelp.WordDocument.Tables[1].Cell(cRow, k + 1).Range.Text = item[columns[k]].ToString() + "-" + CurrentCount.ToString();
 
                                                 }
                                             }
                                             else
                                             {
-                                                ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, k + 1).Range.Text = item[columns[k]].ToString() + "/" + CurrentCount.ToString();
+                                                wdHelp.WordDocument.Tables[1].Cell(cRow, k + 1).Range.Text = item[columns[k]].ToString() + "/" + CurrentCount.ToString();
                                             }
 
                                         }
 
                                         if (columns[k].ToLower() == "count")
                                         {
-                                            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, k + 1).Range.Text = "1";
+                                            wdHelp.WordDocument.Tables[1].Cell(cRow, k + 1).Range.Text = "1";
                                         }
                                         else if (columns[k].ToLower() == "productiondatestr")
                                         {
-                                            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, k + 1).Range.Text = item["batchno"].ToString().Split('/')[0];
+                                            wdHelp.WordDocument.Tables[1].Cell(cRow, k + 1).Range.Text = item["batchno"].ToString().Split('/')[0];
                                         }
 
                                         // Passing 1 as the count makes this line's amount price ×
@@ -221,7 +220,7 @@ namespace RalbeDex._0.ReportPirnt
                                     cRow++;
                                     seqNo++;
                                     CurrentCount++;
-                                    ((Word._Document)wdHelp.WordDocument).Tables[1].Rows.Add(ref missing);
+                                    wdHelp.WordDocument.Tables[1].Rows.Add(ref missing);
                                 }
                             }
                         }
@@ -237,7 +236,7 @@ namespace RalbeDex._0.ReportPirnt
                         {
                             if (itemother.Table.Columns.Contains(columns[k]))
                             {
-                                ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, k + 1).Range.Text = itemother[columns[k]].ToString();
+                                wdHelp.WordDocument.Tables[1].Cell(cRow, k + 1).Range.Text = itemother[columns[k]].ToString();
                             }
 
 
@@ -248,7 +247,7 @@ namespace RalbeDex._0.ReportPirnt
                         }
                         cRow++;
                         seqNo++;
-                        ((Word._Document)wdHelp.WordDocument).Tables[1].Rows.Add(ref missing);
+                        wdHelp.WordDocument.Tables[1].Rows.Add(ref missing);
                     }
                 }
                 // The total is written only after every row has been filled, because
@@ -258,8 +257,8 @@ namespace RalbeDex._0.ReportPirnt
                     wdHelp.InsertText(amountAllMoney.ToString("0.##"));
                 }
 
-                ((Word._Document)wdHelp.WordDocument).Tables[1].Rows.Last.Delete();
-                ((Word._Document)wdHelp.WordDocument).Tables[1].Rows.Last.Delete();
+                wdHelp.WordDocument.Tables[1].Rows.Last.Delete();
+                wdHelp.WordDocument.Tables[1].Rows.Last.Delete();
                 path = Path.Combine(PrinterConfig.Instance.FileSavePath, "出库单", _S_Client.Client_CName, System.Convert.ToDateTime(this._TOrder.DeliverPlanDate).ToString("yyyy-MM"));
                 if (!Directory.Exists(path))
                 {
@@ -304,19 +303,19 @@ namespace RalbeDex._0.ReportPirnt
             int count = 0;
             int.TryParse(item["Count"].ToString(), out count);
            
-            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, 1).Range.Text = item["ExpiryDate"].ToString();
-            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, 2).Range.Text = item["Production_CName"].ToString();
-            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, 3).Range.Text = item["BatchNo"].ToString();
-            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, 4).Range.Text = item["Size"].ToString();
-            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, 5).Range.Text = item["PackUnit"].ToString();
-            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, 6).Range.Text = item["Count"].ToString();
-            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, 7).Range.Text = (dec * dec1).ToString("0.##");
-            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, 8).Range.Text = (dec * dec1 * count).ToString("0.##");
-            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, 9).Range.Text = item["BatchNo"].ToString().Replace("H","");
-            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, 10).Range.Text = "-";
-            ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, 11).Range.Text = "-";
+            wdHelp.WordDocument.Tables[1].Cell(cRow, 1).Range.Text = item["ExpiryDate"].ToString();
+            wdHelp.WordDocument.Tables[1].Cell(cRow, 2).Range.Text = item["Production_CName"].ToString();
+            wdHelp.WordDocument.Tables[1].Cell(cRow, 3).Range.Text = item["BatchNo"].ToString();
+            wdHelp.WordDocument.Tables[1].Cell(cRow, 4).Range.Text = item["Size"].ToString();
+            wdHelp.WordDocument.Tables[1].Cell(cRow, 5).Range.Text = item["PackUnit"].ToString();
+            wdHelp.WordDocument.Tables[1].Cell(cRow, 6).Range.Text = item["Count"].ToString();
+            wdHelp.WordDocument.Tables[1].Cell(cRow, 7).Range.Text = (dec * dec1).ToString("0.##");
+            wdHelp.WordDocument.Tables[1].Cell(cRow, 8).Range.Text = (dec * dec1 * count).ToString("0.##");
+            wdHelp.WordDocument.Tables[1].Cell(cRow, 9).Range.Text = item["BatchNo"].ToString().Replace("H","");
+            wdHelp.WordDocument.Tables[1].Cell(cRow, 10).Range.Text = "-";
+            wdHelp.WordDocument.Tables[1].Cell(cRow, 11).Range.Text = "-";
 
-            ((Word._Document)wdHelp.WordDocument).Tables[1].Rows.Add(ref missing);
+            wdHelp.WordDocument.Tables[1].Rows.Add(ref missing);
         }
 
         /// <summary>
@@ -338,11 +337,11 @@ namespace RalbeDex._0.ReportPirnt
                 {
                     if (columns[i].ToLower() == "unitprice")
                     {
-                        ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, i + 1).Range.Text = (Convert.ToDouble(item["unitprice"].ToString()) * Convert.ToDouble(item["SizeNum"])).ToString("0.##");
+                        wdHelp.WordDocument.Tables[1].Cell(cRow, i + 1).Range.Text = (Convert.ToDouble(item["unitprice"].ToString()) * Convert.ToDouble(item["SizeNum"])).ToString("0.##");
                     }
                     if (columns[i].ToLower() == "allmoney")
                     {
-                        ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, i + 1).Range.Text = (Convert.ToDouble(item["unitprice"].ToString()) * Convert.ToDouble(item["SizeNum"]) * count).ToString("0.##");
+                        wdHelp.WordDocument.Tables[1].Cell(cRow, i + 1).Range.Text = (Convert.ToDouble(item["unitprice"].ToString()) * Convert.ToDouble(item["SizeNum"]) * count).ToString("0.##");
                         // Decimal is used for the total while the cell text uses double; both are
                         // rounded to two decimals when shown.
                         amountAllMoney += Convert.ToDecimal(item["unitprice"].ToString()) * Convert.ToDecimal(item["SizeNum"]) * count;
@@ -352,11 +351,11 @@ namespace RalbeDex._0.ReportPirnt
                 {
                     if (columns[i].ToLower() == "unitprice")
                     {
-                        ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, i + 1).Range.Text = Convert.ToDouble(item["unitprice"].ToString()).ToString("0.##");
+                        wdHelp.WordDocument.Tables[1].Cell(cRow, i + 1).Range.Text = Convert.ToDouble(item["unitprice"].ToString()).ToString("0.##");
                     }
                     if (columns[i].ToLower() == "allmoney")
                     {
-                        ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, i + 1).Range.Text = (Convert.ToDouble(item["unitprice"].ToString()) * count).ToString("0.##");
+                        wdHelp.WordDocument.Tables[1].Cell(cRow, i + 1).Range.Text = (Convert.ToDouble(item["unitprice"].ToString()) * count).ToString("0.##");
                         amountAllMoney += Convert.ToDecimal(item["unitprice"].ToString()) * count;
                     }
                 }
@@ -364,22 +363,22 @@ namespace RalbeDex._0.ReportPirnt
             // A column configured as "-" or "未灭活" prints that literal text in every row.
             if (columns[i] == "-")
             {
-                ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, i + 1).Range.Text = "-";
+                wdHelp.WordDocument.Tables[1].Cell(cRow, i + 1).Range.Text = "-";
 
             }
-            if (columns[i].ToString().ToLower() == "productionno")
+            if (columns[i].ToLower() == "productionno")
             {
-                ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, i + 1).Range.Text = productionNo.ToString();
+                wdHelp.WordDocument.Tables[1].Cell(cRow, i + 1).Range.Text = productionNo.ToString();
 
             }
-            if (columns[i].ToString().ToLower() == "未灭活")
+            if (columns[i].ToLower() == "未灭活")
             {
-                ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, i + 1).Range.Text = "未灭活";
+                wdHelp.WordDocument.Tables[1].Cell(cRow, i + 1).Range.Text = "未灭活";
 
             }
-            if (columns[i].ToString().ToLower() == "batchdate")
+            if (columns[i].ToLower() == "batchdate")
             {
-                ((Word._Document)wdHelp.WordDocument).Tables[1].Cell(cRow, i + 1).Range.Text = Convert.ToDateTime(item["ProductionDate"]).ToString("yyyyMMdd");
+                wdHelp.WordDocument.Tables[1].Cell(cRow, i + 1).Range.Text = Convert.ToDateTime(item["ProductionDate"]).ToString("yyyyMMdd");
 
             }
         }

@@ -101,7 +101,7 @@ namespace RalbeDex._0.ReportPirnt
                         string cname = item["production_Cname"].ToString();
                         string partNO = item["ProductinCode"].ToString();
                         string vaildDate = item["Productiondate"].ToString();
-                        string NO = num.ToString() ?? "";
+                        string NO = num.ToString();
                         string BatchDate = Convert.ToDateTime(item["Productiondate"]).ToString("yyyyMMdd");
                         string BatchDateOut = Convert.ToDateTime(item["ExpiryDate"]).ToString("yyyy/MM/dd");
                         // A new barcode is fetched for every unit, including units that IsPirnt
