@@ -150,9 +150,6 @@ namespace RalbeDex._0
         /// <param name="e"></param>
         private void BtnAdd_Click(object sender, RoutedEventArgs e)
         {
-            // This local shadows the field, so adding a line leaves a pending double-click edit in
-            // place.
-            DataRow drModify = null;
             Dal.T_Order_Detail d = new Dal.T_Order_Detail();
             if (DpDeliveryDate.SelectedDate == null)
             {
@@ -398,8 +395,6 @@ namespace RalbeDex._0
         private void DgOrderDetail_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             if (dgOrderDetail.SelectedItem == null) return;
-            string id = (dgOrderDetail.SelectedItem as DataRowView)["id"].ToString();
-
             drModify = (dgOrderDetail.SelectedItem as DataRowView).Row;
             cbxProduction.SelectedValue = drModify["ProdcuitonID"].ToString();
             tbxStander.Text = drModify["Size"].ToString();

@@ -36,8 +36,6 @@ namespace RalbeDex._0.Mall
 
         private void FrmAfterOrderDeal_Loaded(object sender, RoutedEventArgs e)
         {
-            // The result is not used. LoadAfterDetail runs the same query again.
-            DataTable dt = dal.GetAfterOrlderById(afterOrderID);
             LoadOrderDetail();
             // Also fills the result options, so it runs before LoadAfterDetail selects the stored
             // state.
@@ -51,7 +49,7 @@ namespace RalbeDex._0.Mall
             List<M_AfterOrderImages> images = dal.GetAfterOrderImage(morderid);
             lbImages.ItemsSource = images;
             // Offers every after-sales state except the one with Fid 1.
-            cbxResult.ItemsSource = from r in Dal.S_dictionary.GetType("OrderAfterSaleState") where r.Fid != 1 select r; ;
+            cbxResult.ItemsSource = from r in Dal.S_dictionary.GetType("OrderAfterSaleState") where r.Fid != 1 select r;
         }
 
         private void LoadAfterDetail()
@@ -159,11 +157,6 @@ namespace RalbeDex._0.Mall
                     // 写入到本地文件的字节流中;   
                     open_write.Write(bt, 0, size);
                 }
-                open_write.Close();
-                open_write.Dispose();
-                stream.Close();
-                stream.Dispose();
-                wResp.Close();
                 return true;
             }
             catch (Exception error)

@@ -72,8 +72,7 @@ namespace RalbeDex._0.Mall
         {
             // Unchecked means the full list; checked shows only customers that have no company
             // yet.
-            bool b = (sender as CheckBox).IsChecked.Value;
-            if (b)
+            if ((sender as CheckBox).IsChecked.Value)
             {
                 // Both null and empty CompanyID count as unlinked.
                 this.dgClient.ItemsSource = _ClientInfos.Where(r => r.CompanyID == "" || r.CompanyID == null);

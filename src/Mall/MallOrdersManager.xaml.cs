@@ -88,7 +88,7 @@ namespace RalbeDex._0.Mall
                     _order.IsManagerConfirm = "1";
                     _order.MOrder =Convert.ToInt32(item["ID"]);
                     Dal.T_Order orderdal = new Dal.T_Order();
-                    int order = orderdal.InsertOrder(_order);
+                    orderdal.InsertOrder(_order);
 
                     Dal.M_Order mOrderDal = new Dal.M_Order();
                     // The shop order is linked to the new internal order ID and given state 2.

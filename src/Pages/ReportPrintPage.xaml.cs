@@ -187,7 +187,6 @@ namespace RalbeDex._0.Pages
             else
             {
                 DataRowView drv = (DataRowView)dgOrder.SelectedItem;
-                Dal.T_Order orderDal = new Dal.T_Order();
                 DeliverOrderFrm deliverFrm = new DeliverOrderFrm(drv["OrderID"].ToString(), drv["Morder"].ToString());
                 // Modal, so the refresh below runs only after the deliver dialog closes. The
                 // refresh reloads the date search even if the unsent view was showing.

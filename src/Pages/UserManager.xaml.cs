@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Drawing.Printing;
 using System.IO;
-using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -39,7 +38,6 @@ namespace RalbeDex._0.Pages
             cbxCOA.SelectedItem = PrinterConfig.Instance.COAPrinterName;
             cbxFilePath.Text = PrinterConfig.Instance.FileSavePath;
             cbxCKD.SelectedItem = PrinterConfig.Instance.CKDPrinterName;
-            Assembly assm = Assembly.GetExecutingAssembly();
             // CurrentDeployment throws when the app is not running as a ClickOnce deployment, so
             // the version line is left blank then.
             try
@@ -55,8 +53,6 @@ namespace RalbeDex._0.Pages
         private List<string> GetAllPrinter()
         {
             List<string> allPrinter = new List<string>();
-            PrintDocument p = new PrintDocument();
-            string defaultPrinter = p.PrinterSettings.PrinterName;
             foreach (String strPrinter in PrinterSettings.InstalledPrinters)
             {
                 allPrinter.Add(strPrinter);
