@@ -28,17 +28,17 @@ namespace RalbeDex._0
     /// </summary>
     public class AfterOrderStateClass
     {
-        private static List<S_dictionary> atfterOrderState;
+        private static List<S_dictionary> afterOrderState;
         public static List<S_dictionary> AfterOrderState
         {
             get
             {
-                if (atfterOrderState == null)
+                if (afterOrderState == null)
                 {
-                    atfterOrderState = Dal.S_dictionary.GetType("OrderAfterSaleState");
-                    atfterOrderState.Add(new S_dictionary() {  Fid=99,FName="全部"});
+                    afterOrderState = Dal.S_dictionary.GetType("OrderAfterSaleState");
+                    afterOrderState.Add(new S_dictionary() {  Fid=99,FName="全部"});
                 }
-                return atfterOrderState;
+                return afterOrderState;
             }
         }
     }

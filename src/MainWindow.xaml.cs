@@ -120,8 +120,8 @@ namespace RalbeDex._0
             else
             {
                 System.Reflection.Assembly assembly = System.Reflection.Assembly.Load("RalbeDex.0");
-                // FunctonUrl is a type name relative to RalbeDex._0. For example, "Pages.OrderPage"
-                // creates RalbeDex._0.Pages.OrderPage. Every page must implement PageInterface.
+                // FunctonUrl is a type name relative to RalbeDex._0. For example, "Pages.OrderManager"
+                // creates RalbeDex._0.Pages.OrderManager. Every page must implement PageInterface.
                 Page p = assembly.CreateInstance("RalbeDex._0." + r.FunctonUrl) as Page;
                 SelectClientChangedHandle = (p as PageInterface).SelectClientChanged;
                 frame_Business.Content = p;

@@ -114,18 +114,18 @@ namespace RalbeDex._0.Mall
         private void btnImageDelete_Clicked(object sender, RoutedEventArgs e)
         {
             // The button's DataContext is the image row it was drawn for in the list template.
-            Model.M_ProductionImages model1 = (sender as Button).DataContext as Model.M_ProductionImages;
+            Model.M_ProductionImages image = (sender as Button).DataContext as Model.M_ProductionImages;
             // The row is deleted from the database first; the list is then updated by ImageType to
             // match.
-            Dal.M_ProductionImages.Delete(model1.ID);
-            if (model1.ImageType == 1)
+            Dal.M_ProductionImages.Delete(image.ID);
+            if (image.ImageType == 1)
             {
-                model.TitleImages.Remove(model1);
+                model.TitleImages.Remove(image);
 
             }
             else
             {
-                model.ContentImages.Remove(model1);
+                model.ContentImages.Remove(image);
             }
         }
 
@@ -160,23 +160,23 @@ namespace RalbeDex._0.Mall
                 // An empty result is treated as a failed upload and nothing is stored.
                 if (!string.IsNullOrEmpty(postUrl))
                 {
-                    Model.M_ProductionImages model1 = new Model.M_ProductionImages()
+                    Model.M_ProductionImages image = new Model.M_ProductionImages()
                     {
                         ProductionID = model.Production.ID,
                         ImageType = imageType,
                         ImageUrl = postUrl.TrimStart('/')
                     };
-                    int id = Dal.M_ProductionImages.Add(model1);
+                    int id = Dal.M_ProductionImages.Add(image);
                     // The returned ID is kept so the new entry can later be deleted from this
                     // screen.
-                    model1.ID = id;
+                    image.ID = id;
                     if (imageType == 1)
                     {
-                        model.TitleImages.Add(model1);
+                        model.TitleImages.Add(image);
                     }
                     else
                     {
-                        model.ContentImages.Add(model1);
+                        model.ContentImages.Add(image);
                     }
                 }
             }

@@ -31,7 +31,7 @@ namespace RalbeDex._0.Mall
             LoadOrder(dtStart.SelectedDate.Value, dtEnd.SelectedDate.Value, "5");
         }
 
-        private void LoadOrder(DateTime value1, DateTime value2, string orderState)
+        private void LoadOrder(DateTime start, DateTime end, string orderState)
         {
             Dal.M_Order dal = new Dal.M_Order();
 

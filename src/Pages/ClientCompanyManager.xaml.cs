@@ -109,8 +109,8 @@ namespace RalbeDex._0.Pages
         }
 
         /// <summary>
-        /// Order matters: InsertClient returns the new ID m, the main window client list is
-        /// refreshed, and then a config row is created for m. That row is what ClientConfigPage
+        /// Order matters: InsertClient returns the new ID, the main window client list is
+        /// refreshed, and then a config row is created for it. That row is what ClientConfigPage
         /// later loads for this client.
         /// </summary>
         private void BtnSaveClient_Click(object sender, RoutedEventArgs e)
@@ -122,10 +122,10 @@ namespace RalbeDex._0.Pages
             client.Remark = viewmodel.Remark;
             // New clients are stored with IsDelete set to "0".
             client.IsDelete = "0";
-            int m = Dal.S_ClientCompany.InsertClient(client);
+            int clientId = Dal.S_ClientCompany.InsertClient(client);
             MainWindow main = Application.Current.MainWindow as MainWindow;
             main.SetClient();
-            new Dal.S_ClientCompanyConfig().InsertClietConfig(m);
+            new Dal.S_ClientCompanyConfig().InsertClietConfig(clientId);
         }
 
         /// <summary>
@@ -216,10 +216,10 @@ namespace RalbeDex._0.Pages
         {
             // Copied to a local so that a handler removed between the null check and the call
             // cannot cause a null invoke.
-            var h = PropertyChanged;
-            if (h != null)
+            var handler = PropertyChanged;
+            if (handler != null)
             {
-                h(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+                handler(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
             }
         }
     }

@@ -84,10 +84,10 @@ namespace RalbeDex._0.Pages
         private void DeleteClientPro_Click(object sender, RoutedEventArgs e)
         {
             Dal.T_ClientProduction t_ClientProduction = new Dal.T_ClientProduction();
-            var h = sender as Button;
+            var button = sender as Button;
             // The row comes from the clicked button's DataContext, so the row that is deleted is
             // the clicked one, not the selected one.
-            string ID= (h.DataContext as DataRowView).Row["ID"].ToString();
+            string ID= (button.DataContext as DataRowView).Row["ID"].ToString();
             t_ClientProduction.DeleteClientPro(ID);
             // Reloading replaces the DataView, which drops any filter typed into the right search
             // box.

@@ -96,8 +96,8 @@ namespace RalbeDex._0.Pages
             // while that order is selected.
             DataRowView dr = (DataRowView)dgOrder.SelectedItem;
 
-            Dal.T_Order_Detail t_order = new Dal.T_Order_Detail();
-            DataTable table = t_order.GetDetali(orderId);
+            Dal.T_Order_Detail t_orderDetail = new Dal.T_Order_Detail();
+            DataTable table = t_orderDetail.GetDetali(orderId);
 
             foreach (DataRow item in table.Rows)
             {
@@ -120,7 +120,7 @@ namespace RalbeDex._0.Pages
                         // client config and the product's expiry days. The row is then written
                         // back by ID.
                         AddOrderFrm.SetBloodDate(config, dr["Client_CName"].ToString(), torderdetail, Convert.ToInt32(item["production_type"]), selectFrm.tbxFont.Text, selectFrm.BatchDate, selectFrm.BatchNo, Convert.ToInt32(item["Expiry_Days"]));
-                        t_order.UpdateBatchNoDateExpiryDays(torderdetail);
+                        t_orderDetail.UpdateBatchNoDateExpiryDays(torderdetail);
                     }
                     else
                         return false;
@@ -254,16 +254,16 @@ namespace RalbeDex._0.Pages
         /// </summary>
         private void GetRowDetails(DataTable dt)
         {
-            var demaDataColumnCollection = dt.Columns;
-            DataColumn dataColumnSent = new DataColumn();
-            dataColumnSent.DataType = typeof(string);
-            dataColumnSent.ColumnName = "OrderDetails";
+            var columns = dt.Columns;
+            DataColumn dataColumnDetails = new DataColumn();
+            dataColumnDetails.DataType = typeof(string);
+            dataColumnDetails.ColumnName = "OrderDetails";
 
-            demaDataColumnCollection.Add(dataColumnSent);
+            columns.Add(dataColumnDetails);
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                Dal.T_Order_Detail t_order = new Dal.T_Order_Detail();
-                DataTable table = t_order.GetDetali(dt.Rows[i]["OrderID"].ToString());
+                Dal.T_Order_Detail t_orderDetail = new Dal.T_Order_Detail();
+                DataTable table = t_orderDetail.GetDetali(dt.Rows[i]["OrderID"].ToString());
                 string s = "";
                 for (int j = 0; j < table.Rows.Count; j++)
                 {

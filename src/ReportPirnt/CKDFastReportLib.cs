@@ -98,14 +98,14 @@ namespace RalbeDex._0.ReportPirnt
 
                 // Output folder is FileSavePath\出库单\client name\yyyy-MM of the planned delivery
                 // date. It is created if missing.
-                string aaa = System.IO.Path.Combine(PrinterConfig.Instance.FileSavePath,
+                string savePath = System.IO.Path.Combine(PrinterConfig.Instance.FileSavePath,
                     "出库单",
                     _S_Client.Client_CName,
                    Convert.ToDateTime(_TOrder.DeliverPlanDate).ToString("yyyy-MM"));
 
-                if (!Directory.Exists(aaa))
+                if (!Directory.Exists(savePath))
                 {
-                    Directory.CreateDirectory(aaa);
+                    Directory.CreateDirectory(savePath);
                 }
 
                 // Added only after the loops, since MergerAll and NotMerge accumulate the total.
@@ -116,7 +116,7 @@ namespace RalbeDex._0.ReportPirnt
                 fastReport.m_CurRpt.RegisterData(ListToDataTable(listCKD), "ds");
                 // File name is the client name followed directly by the plan date as yyyy-MM-dd,
                 // then "_" and the order ID, plus ".doc".
-                fileName = System.IO.Path.Combine(aaa, _S_Client.Client_CName + this._TOrder.DeliverPlanDate.Value.ToString("yyyy-MM-dd") + "_" + this._TOrder.OrderID + ".doc");
+                fileName = System.IO.Path.Combine(savePath, _S_Client.Client_CName + this._TOrder.DeliverPlanDate.Value.ToString("yyyy-MM-dd") + "_" + this._TOrder.OrderID + ".doc");
 
                 fastReport.ReportToFile(fileName, "WORD");
                 // The Word file is always written. Printing to the configured printer happens only

@@ -45,15 +45,15 @@ namespace RalbeDex._0.ReportPirnt
                     wdHelp.GoToBookMark("DeliveryDate");
                     wdHelp.InsertText(Convert.ToDateTime(_TOrder.DeliverPlanDate).ToString("yyyy/MM/dd"));
 
-                    bool isCurrentName = wdHelp.GoToBookMark("CompanyName");
-                    if (isCurrentName)
+                    bool hasCompanyName = wdHelp.GoToBookMark("CompanyName");
+                    if (hasCompanyName)
                     {
                         wdHelp.InsertText(S_ClientCompanyConfig.DeliverCompanyName);
                     }
                     try
                     {
-                        bool isCurrentName1 = wdHelp.GoToBookMark("CompanyName1");
-                        if (isCurrentName1)
+                        bool hasCompanyName1 = wdHelp.GoToBookMark("CompanyName1");
+                        if (hasCompanyName1)
                         {
                             wdHelp.InsertText(S_ClientCompanyConfig.DeliverCompanyName);
                         }
@@ -62,8 +62,8 @@ namespace RalbeDex._0.ReportPirnt
                     {
 
                     }
-                    bool isCurrent1 = wdHelp.GoToBookMark("SubHeading");
-                    if (isCurrent1)
+                    bool hasSubHeading = wdHelp.GoToBookMark("SubHeading");
+                    if (hasSubHeading)
                     {
                         wdHelp.InsertText(S_ClientCompanyConfig.CKDSubTitle);
                     }
@@ -86,9 +86,9 @@ namespace RalbeDex._0.ReportPirnt
                     int CurrentCount = 1;
                     // Single quotes are doubled so that batch or product values containing an
                     // apostrophe do not break the DataTable filter expression.
-                    System.Data.DataRow[] Item3 = _OrderDetails.Select(string.Format("prodcuitonID='{0}' and batchNo='{1}'"
+                    System.Data.DataRow[] batchRows = _OrderDetails.Select(string.Format("prodcuitonID='{0}' and batchNo='{1}'"
                         , dt.Rows[j]["prodcuitonID"].ToString().Replace("'", "''"), dt.Rows[j]["batchNo"].ToString().Replace("'", "''")));
-                    foreach (DataRow item in Item3)
+                    foreach (DataRow item in batchRows)
                     {
                         // Rows below size 110, or any non type 2 row for a client whose name
                         // contains 蓝海, are written as one line carrying the whole count; larger
@@ -228,10 +228,10 @@ namespace RalbeDex._0.ReportPirnt
 
                     // Type 2 rows are skipped by both branches above and written here after the
                     // batch's other rows, priced per unit without a size factor.
-                    var enumerable3 = Item3.CopyToDataTable().Select("production_type='2'");
-                    foreach (var itemother in enumerable3)
+                    var otherRows = batchRows.CopyToDataTable().Select("production_type='2'");
+                    foreach (var itemother in otherRows)
                     {
-                        int Count1 = Convert.ToInt32(itemother["Count"]);
+                        int Count = Convert.ToInt32(itemother["Count"]);
                         for (int k = 0; k < columns.Length; k++)
                         {
                             if (itemother.Table.Columns.Contains(columns[k]))
@@ -242,7 +242,7 @@ namespace RalbeDex._0.ReportPirnt
 
                             // CurrentCount is not advanced for these rows, so a productionno
                             // column shows the value reached after the batch's other rows.
-                            OtherSituation(k, columns, cRow, itemother, Count1, true, CurrentCount);
+                            OtherSituation(k, columns, cRow, itemother, Count, true, CurrentCount);
 
                         }
                         cRow++;
@@ -294,12 +294,12 @@ namespace RalbeDex._0.ReportPirnt
         /// </summary>
         private void SetCyviNor(DataRow item, int cRow, bool v)
         {
-            decimal dec = 0;
+            decimal unitPrice = 0;
             // A value that does not parse leaves 0, so a bad price, size or count gives 0 amounts
             // and no exception.
-            decimal.TryParse(item["UnitPrice"].ToString(), out dec);
-            decimal dec1 = 0;
-            decimal.TryParse(item["SizeNum"].ToString(), out dec1);
+            decimal.TryParse(item["UnitPrice"].ToString(), out unitPrice);
+            decimal sizeNum = 0;
+            decimal.TryParse(item["SizeNum"].ToString(), out sizeNum);
             int count = 0;
             int.TryParse(item["Count"].ToString(), out count);
            
@@ -309,8 +309,8 @@ namespace RalbeDex._0.ReportPirnt
             wdHelp.WordDocument.Tables[1].Cell(cRow, 4).Range.Text = item["Size"].ToString();
             wdHelp.WordDocument.Tables[1].Cell(cRow, 5).Range.Text = item["PackUnit"].ToString();
             wdHelp.WordDocument.Tables[1].Cell(cRow, 6).Range.Text = item["Count"].ToString();
-            wdHelp.WordDocument.Tables[1].Cell(cRow, 7).Range.Text = (dec * dec1).ToString("0.##");
-            wdHelp.WordDocument.Tables[1].Cell(cRow, 8).Range.Text = (dec * dec1 * count).ToString("0.##");
+            wdHelp.WordDocument.Tables[1].Cell(cRow, 7).Range.Text = (unitPrice * sizeNum).ToString("0.##");
+            wdHelp.WordDocument.Tables[1].Cell(cRow, 8).Range.Text = (unitPrice * sizeNum * count).ToString("0.##");
             wdHelp.WordDocument.Tables[1].Cell(cRow, 9).Range.Text = item["BatchNo"].ToString().Replace("H","");
             wdHelp.WordDocument.Tables[1].Cell(cRow, 10).Range.Text = "-";
             wdHelp.WordDocument.Tables[1].Cell(cRow, 11).Range.Text = "-";

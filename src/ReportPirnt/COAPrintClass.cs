@@ -274,14 +274,14 @@ namespace RalbeDex._0.ReportPirnt
             FastReportHelpLib fastReportHelpLib = new FastReportHelpLib();
             foreach (PropertyInfo prop in s_COAConfig.GetType().GetProperties())
             {
-                var ss = prop.GetValue(s_COAConfig, null);
+                var value = prop.GetValue(s_COAConfig, null);
                 // Any value whose text has two or more colons is treated as a date-time and
                 // reduced to yyyy-MM-dd. A non-date string with two colons would throw here.
-                if (ss != null && ss.ToString().Length - ss.ToString().Replace(":", "").Length >= 2)
+                if (value != null && value.ToString().Length - value.ToString().Replace(":", "").Length >= 2)
                 {
-                    ss = Convert.ToDateTime(ss).ToString("yyyy-MM-dd");
+                    value = Convert.ToDateTime(value).ToString("yyyy-MM-dd");
                 }
-                map.Add(prop.Name, ss);
+                map.Add(prop.Name, value);
 
             }
             fastReportHelpLib.ProReport(map, strTempldatePath);
