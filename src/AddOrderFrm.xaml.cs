@@ -1,3 +1,4 @@
+using RalbeDex._0.CommonLib;
 using RalbeDex._0.Model;
 using System;
 using System.Collections.Generic;
@@ -93,11 +94,11 @@ namespace RalbeDex._0
             foreach (DataRowView drv in dgOrderDetail.ItemsSource)
             {
                 DataRow dr = drv.Row;
-                if (Convert.ToInt32(dr["Production_Type"]) == 0)
+                if (Convert.ToInt32(dr["Production_Type"]) == (int)ProductionType.SheepBlood)
                 {
                     xmall += Convert.ToDecimal(dr["Size"]) * Convert.ToInt32(dr["Count"]);
                 }
-                else if (Convert.ToInt32(dr["Production_Type"]) == 1)
+                else if (Convert.ToInt32(dr["Production_Type"]) == (int)ProductionType.HorseBlood)
                 {
                     ymall += Convert.ToDecimal(dr["Size"]) * Convert.ToInt32(dr["Count"]);
                 }
@@ -199,7 +200,7 @@ namespace RalbeDex._0
 
                     int expiryDays = Convert.ToInt32(((DataRowView)cbxProduction.SelectedItem)["Batch_EarlyDays"]);
                     SelectProductionDataBatchNoFrm selectbatch = new SelectProductionDataBatchNoFrm("1", DateTime.Now);
-                    if (Convert.ToInt32(item["Production_Type"]) == 1 || Convert.ToInt32(item["Production_Type"]) == 0)
+                    if (Convert.ToInt32(item["Production_Type"]) == (int)ProductionType.HorseBlood || Convert.ToInt32(item["Production_Type"]) == (int)ProductionType.SheepBlood)
                     {
 
                         // The batch picker starts Batch_EarlyDays before the delivery date, e.g. a
@@ -218,7 +219,7 @@ namespace RalbeDex._0
                     model.PackUnit = cbxUnit.Text;
                     // For type 2 products, cancelling the detail dialog aborts the add, and
                     // nothing is inserted.
-                    if (Convert.ToInt32(item["Production_Type"]) == 2)
+                    if (Convert.ToInt32(item["Production_Type"]) == (int)ProductionType.ProductinType_III)
                     {
                         OtherProDetail other = new OtherProDetail();
                         if (other.ShowDialog().Value)
@@ -254,12 +255,12 @@ namespace RalbeDex._0
         /// </summary>
         public static void SetBloodDate(ClientConfigViewModel clientCOnfig, string clientName, T_Order_Detail model, int productionType, string forntText, DateTime batchDate, string batchno, int expirDays)
         {
-            if (productionType == 1)
+            if (productionType == (int)ProductionType.HorseBlood)
             {
                 model.BatchNo = "H" + forntText + batchDate.ToString("yyyyMMdd") + (string.IsNullOrEmpty(batchno) ? "" : clientCOnfig.LinkString + batchno);
 
             }
-            else if (productionType == 0)
+            else if (productionType == (int)ProductionType.SheepBlood)
             {
                 model.BatchNo = forntText + batchDate.ToString("yyyyMMdd") + (string.IsNullOrEmpty(batchno) ? "" : clientCOnfig.LinkString + batchno);
             }
@@ -267,12 +268,12 @@ namespace RalbeDex._0
             // for type 1).
             if (clientName.Contains("瑞"))
             {
-                if (productionType == 1)
+                if (productionType == (int)ProductionType.HorseBlood)
                 {
                     model.BatchNo = "H" + batchDate.ToString("yyyyMMdd");
 
                 }
-                else if (productionType == 0)
+                else if (productionType == (int)ProductionType.SheepBlood)
                 {
                     model.BatchNo = batchDate.ToString("yyyyMMdd");
                 }
@@ -288,7 +289,7 @@ namespace RalbeDex._0
 
             // For type 2 the dialog values replace the computed ones. On cancel, ProductionDate is
             // left unset.
-            if (productionType == 2)
+            if (productionType == (int)ProductionType.ProductinType_III)
             {
                 OtherProDetail other = new OtherProDetail();
                 if (other.ShowDialog().Value)
@@ -428,7 +429,7 @@ namespace RalbeDex._0
             // Unlike adding, re-picking a batch starts at today, not at the delivery date minus
             // the early days. Type 2 rows do nothing here.
             SelectProductionDataBatchNoFrm selectbatch = new SelectProductionDataBatchNoFrm("1", DateTime.Now);
-            if (Convert.ToInt32(drModify["Production_Type"]) == 1 || Convert.ToInt32(drModify["Production_Type"]) == 0)
+            if (Convert.ToInt32(drModify["Production_Type"]) == (int)ProductionType.HorseBlood || Convert.ToInt32(drModify["Production_Type"]) == (int)ProductionType.SheepBlood)
             {
                selectbatch = new SelectProductionDataBatchNoFrm("1", DateTime.Now);
                 selectbatch.ShowDialog();

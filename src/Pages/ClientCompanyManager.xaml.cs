@@ -73,7 +73,7 @@ namespace RalbeDex._0.Pages
         }
 
         /// <summary>
-        /// Stamps the save with the current time and calls InserCOA with ProductionType 0. Only the
+        /// Stamps the save with the current time and calls InserCOA with ProductionType SheepBlood. Only the
         /// sheep text box is saved here.
         /// </summary>
         private void ButtonSaveSheepCOA_Click(object sender, RoutedEventArgs e)
@@ -81,7 +81,7 @@ namespace RalbeDex._0.Pages
             S_COAConfig s_COAConfig = new S_COAConfig();
             s_COAConfig.ClientID = S_ClientCompany.ID;
             s_COAConfig.COANO = tbxNowSheepCOA.Text;
-            s_COAConfig.ProductionType = 0;
+            s_COAConfig.ProductionType = (int)CommonLib.ProductionType.SheepBlood;
             s_COAConfig.ReportDate = DateTime.Now;
             if (new Dal.S_COAConfig().InserCOA(s_COAConfig))
             {
@@ -96,9 +96,9 @@ namespace RalbeDex._0.Pages
             S_COAConfig s_COAConfig = new S_COAConfig();
             s_COAConfig.ClientID = S_ClientCompany.ID;
             s_COAConfig.COANO = tbxNowHorseCOA.Text;
-            // Horse uses 1 where the sheep handler uses 0. These two values must stay paired with
-            // their text boxes.
-            s_COAConfig.ProductionType = 1;
+            // Horse uses HorseBlood where the sheep handler uses SheepBlood. These two values must
+            // stay paired with their text boxes.
+            s_COAConfig.ProductionType = (int)CommonLib.ProductionType.HorseBlood;
             s_COAConfig.ReportDate = DateTime.Now;
             if (new Dal.S_COAConfig().InserCOA(s_COAConfig))
             {

@@ -64,16 +64,16 @@ namespace RalbeDex._0.ReportPirnt
                     DataRow[] drs = _OrderDetails.Select(string.Format("prodcuitonID='{0}' and batchNo='{1}'", dataTable.Rows[k]["prodcuitonID"], dataTable.Rows[k]["batchNo"]));
                     foreach (DataRow dr in drs)
                     {
-                        // Type III rows are always merged. For other rows, MergeTypes 0 merges
-                        // only when PackUnit is "瓶", 1 merges all, and any other value gives one
-                        // line per unit.
+                        // Type III rows are always merged. For other rows, OnlyMergeBottle merges
+                        // only when PackUnit is "瓶", MergeAll merges all, and any other value gives
+                        // one line per unit.
                         if (dr["production_type"].ToString() == ((int)ProductionType.ProductinType_III).ToString())
                         {
                             MergerAll(listCKD, dr);
                         }
                         else //药品类
                         {
-                            if (S_ClientCompanyConfig.MergeTypes == 0)
+                            if (S_ClientCompanyConfig.MergeTypes == (int)CKDMergeTypes.OnlyMergeBottle)
                             {
                                 if (dr["PackUnit"].ToString() == "瓶")
                                 {
@@ -84,7 +84,7 @@ namespace RalbeDex._0.ReportPirnt
                                     NotMerge(listCKD, dr);
                                 }
                             }
-                            else if (S_ClientCompanyConfig.MergeTypes == 1)
+                            else if (S_ClientCompanyConfig.MergeTypes == (int)CKDMergeTypes.MergeAll)
                             {
                                 MergerAll(listCKD, dr);
                             }

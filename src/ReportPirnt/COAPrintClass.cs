@@ -195,7 +195,7 @@ namespace RalbeDex._0.ReportPirnt
             {
                 // Only types 0 and 1 receive standard values; any other type keeps the standard
                 // fields unset.
-                if (coaClass.ProductionType == 0)
+                if (coaClass.ProductionType == (int)ProductionType.SheepBlood)
                 {
                     coaClass.RedCellCJLStanded = "3.0-10.0";
                     coaClass.RedCellStanderd = "35-50%";
@@ -203,7 +203,7 @@ namespace RalbeDex._0.ReportPirnt
                     coaClass.TestStanderd = "QS701056";
                     coaClass.PHStanderd = "7.1-8.0";
                 }
-                else if (coaClass.ProductionType == 1)
+                else if (coaClass.ProductionType == (int)ProductionType.HorseBlood)
                 {
                     coaClass.RedCellCJLStanded = "3.0-10.0";
                     coaClass.RedCellStanderd = "32-48%";
@@ -214,7 +214,7 @@ namespace RalbeDex._0.ReportPirnt
             }
             else 
             {
-                if (coaClass.ProductionType == 0)
+                if (coaClass.ProductionType == (int)ProductionType.SheepBlood)
                 {
                     coaClass.RedCellCJLStanded = "3.0-10.0";
                     coaClass.RedCellStanderd = "35-50%";
@@ -222,7 +222,7 @@ namespace RalbeDex._0.ReportPirnt
                     coaClass.TestStanderd = "QMS-F025";
                     coaClass.PHStanderd = "7.1-8.0";
                 }
-                else if (coaClass.ProductionType == 1)
+                else if (coaClass.ProductionType == (int)ProductionType.HorseBlood)
                 {
                     coaClass.RedCellCJLStanded = "3.0-10.0";
                     coaClass.RedCellStanderd = "32-48%";
@@ -262,7 +262,7 @@ namespace RalbeDex._0.ReportPirnt
             Hashtable map = new Hashtable();
             var strTempldatePath = "";
             // Type 0 uses the sheep template, and every other type uses the horse template.
-            if (s_COAConfig.ProductionType.Value == 0)
+            if (s_COAConfig.ProductionType.Value == (int)ProductionType.SheepBlood)
             {
                 strTempldatePath = Environment.CurrentDirectory + "\\COATemplate\\" + S_ClientCompanyConfig.COASheepTemp;
             }
