@@ -148,7 +148,7 @@ namespace RalbeDex._0
             {
                 // Case-sensitive substring match on the cached list. The database is not queried
                 // again.
-                this.lbCientCompayts.ItemsSource = this.listCompany.Where((Model.S_ClientCompany r) => r.Client_CName.Contains(this.tbxSearch.Text));
+                this.lbCientCompayts.ItemsSource = this.listCompany.Where(r => r.Client_CName.Contains(this.tbxSearch.Text));
             }
             else
             {

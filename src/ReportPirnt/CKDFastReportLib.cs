@@ -197,7 +197,7 @@ namespace RalbeDex._0.ReportPirnt
             else
             {
                 // Covers units 1 to Count. BatchNo "A1", LinkString "#", Count 3 gives "A1#1-3".
-                cKDModelTmp.BatchNoOrder = cKDModelTmp.BatchNo + S_ClientCompanyConfig.LinkString + 1.ToString() + "-" + cKDModelTmp.Count.ToString();
+                cKDModelTmp.BatchNoOrder = cKDModelTmp.BatchNo + S_ClientCompanyConfig.LinkString + "1-" + cKDModelTmp.Count.ToString();
             }
             list.Add(cKDModelTmp);
         }
